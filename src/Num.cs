@@ -1,0 +1,67 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class Num : Token {
+	private Text _txt;
+
+	public void Init( string val)
+	{
+		_txt.text = val;
+	}
+
+	// 落ちるまでのアニメ
+	public void Anim( float delay, float time)
+	{
+		// Weighted by battle speed; the rest of the time is weighted again in Anim2.
+		delay = Save.GetWeightBtlFloat( delay);
+		time = Save.GetWeightBtlFloat( time);
+		
+		_txt.enabled = false;
+		
+		// A quarter of the time rises 100 units; the remaining three quarters are passed to Anim2.
+		iTween.MoveTo( gameObject, iTween.Hash(
+			"y", Y + 100f,
+			"delay", delay,
+			"time", time / 4,
+			"onstart", "StartAnim",
+			"oncomplete", "Anim2",
+			"oncompleteparams", time - time / 4));
+	}
+	
+	void StartAnim() {
+		_txt.enabled = true;
+	}
+	
+	void Anim2( float time) {
+		// Weighted a second time: with weight w, the fall lasts w*w*(3/4 time) in total.
+		time = Save.GetWeightBtlFloat( time);
+		// Drops 100 units from where the rise ended, back to the start height, with a bounce.
+		iTween.MoveTo( gameObject, iTween.Hash(
+			"y", Y - 100f,
+			"time", time,
+			"easeType", "easeOutBounce",
+			"oncomplete", "Anim3"));   
+	}
+	void Anim3() {
+		// Ends inactive; reactivate and Init before reuse.
+		gameObject.SetActive( false);
+ 	}
+
+	
+	
+//----//
+// lib
+	void Awake() {
+		if ( _txt == null) {
+			_txt = transform.Find("Txt").gameObject.GetComponent<Text>();
+		}
+	}
+
+	void Start () {
+		
+	}
+	
+	void Update () {
+		
+	}
+}
