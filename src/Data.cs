@@ -174,6 +174,15 @@ public class Data : MonoBehaviour
     sei,
     plnt,
   };
+
+  // WAZA TYPE (WazaInf.type): 0 one cell straight ahead (no pattern icon), 1 row, 2 whole column, 3 whole area
+  public enum WAZA_TYPE
+  {
+    non,
+    gyou,
+    retsu,
+    cross,
+  };
   // 【アイテム】
   public const int MAX_SUU_ITM = 99;
 

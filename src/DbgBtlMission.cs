@@ -49,7 +49,7 @@ public class DbgBtlMission : MonoBehaviour, IChangeCell
 
 	public void OnChangeCell(int ixCell)
 	{
-		TblMissionBattleMaster data = _table.GetData(ixCell);
+		StgData data = _table.GetData(ixCell);
 		// The selected stage number is kept so OnClickBtn can start that battle; it stays -1 until
 		// a cell is chosen.
 		_ixNow = data.noStg;

@@ -2915,14 +2915,14 @@ public class Main : Manager, IChangeMenuTgl
 									chr.addCp(Mathf.FloorToInt(chr.getStsMcp() * ritsu));	// ダメージを受けた相手はCPがチャージされる
 
 									// 毒状態
-									if (chr.isEnabled() && info.zoku != Data.ZOKU.@null)
+									if (chr.isEnabled() && info.zoku != Data.ZOKU.none)
 									{
 										Data.SICK sick = Data.Zoku2Sick(info.zoku);
 										int ixSick = (int)sick;
 										// Random.Range with ints excludes 100, giving 0..99; the
 										// roll is compared with <=, so a SICK_PER of 30 hits on 31
 										// of 100 values.
-										if (sick != Data.SICK.@null && dmg > 0 && UnityEngine.Random.Range(0, 100) <= Data.SICK_PER[ixSick])
+										if (sick != Data.SICK.none && dmg > 0 && UnityEngine.Random.Range(0, 100) <= Data.SICK_PER[ixSick])
 										{
 											// Darkness is not applied to units with no defence,
 											// and plant not to units with no speed.
@@ -2951,7 +2951,7 @@ public class Main : Manager, IChangeMenuTgl
 										// Some attribute hits also cure a matching status on the
 										// target.
 										Data.SICK sickKaijo = Data.KaijoSick(sick);
-										if (sickKaijo != Data.SICK.@null && chr.IsSick(sickKaijo))
+										if (sickKaijo != Data.SICK.none && chr.IsSick(sickKaijo))
 										{
 											tm += KaijoSick(chr, sickKaijo, ofsat);						// 『毒状態が解除される』演出
 										}
@@ -3731,7 +3731,7 @@ public class Main : Manager, IChangeMenuTgl
 	{
 		int ret = 0;
 
-		if (waza.zoku != Data.ZOKU.@null)
+		if (waza.zoku != Data.ZOKU.none)
 		{
 			// 技の属性と相手の属性が同じだったら無効
 			if (waza.zoku == chrSel.getStsZoku()) ret = -100;

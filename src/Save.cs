@@ -714,8 +714,6 @@ public class Save : MonoBehaviour {
 					areaWaits[i] = 0;
 				}
 			}
-			// Resets hp and cp only when neither a survival run nor a quest is in progress.
-			if( survArea < 0 && qno < 0 )	InitHps();
 			//--- quest ---
 			if( svV >= MAX_SUU_FLG && svV >= 26 ) {
 				step = 200;
@@ -743,6 +741,8 @@ public class Save : MonoBehaviour {
 					quests[i] = q;
 				}
 			}
+			// Resets hp and cp only when neither a survival run nor a quest is in progress.
+			if( survArea < 0 && qno < 0 )	InitHps();
 			// Upgrades for older saves. Each one applies a reward once, based on a win or a
 			// survival record already recorded.
 			if( svV < 29 && areas[9][5].suuWin > 0 ) {

@@ -10,6 +10,9 @@ public class Title : Manager {
 
 		void Start ()
 	{
+		// Init0 loads the save, so the data and a new game's defaults come first, as in Camp.LoadProc.
+		Data.Load();
+		Save.Init();
         Init0();
 	}
 	

@@ -1,0 +1,89 @@
+// Stand-in for the mobile ads service (GoogleMobileAds.Api): ads load at once and Show plays a blank ad to its end.
+using System;
+
+namespace GoogleMobileAds.Api
+{
+	public class AdRequest
+	{
+		public class Builder
+		{
+			public Builder AddTestDevice(string deviceId) { return this; }
+			public Builder TagForChildDirectedTreatment(bool tag) { return this; }
+			public AdRequest Build() { return new AdRequest(); }
+		}
+	}
+
+	public class Reward : EventArgs
+	{
+		public string Type { get; set; }
+		public double Amount { get; set; }
+	}
+
+	public class AdFailedToLoadEventArgs : EventArgs
+	{
+		public string Message { get; set; }
+	}
+
+	public class CustomNativeEventArgs : EventArgs
+	{
+	}
+
+	public class RewardBasedVideoAd
+	{
+		// tests: the viewer closes the ad before its end, so no reward
+		public static bool CloseEarly = false;
+
+		public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
+
+		public event EventHandler<EventArgs> OnAdLoaded;
+		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+		public event EventHandler<Reward> OnAdRewarded;
+		public event EventHandler<EventArgs> OnAdClosed;
+
+		bool _loaded;
+
+		public void LoadAd(AdRequest request, string adUnitId)
+		{
+			_loaded = true;
+			OnAdLoaded?.Invoke(this, EventArgs.Empty);
+		}
+
+		public bool IsLoaded() { return _loaded; }
+
+		public void Show()
+		{
+			if(!_loaded) return;
+			_loaded = false;
+			if(!CloseEarly) OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+			OnAdClosed?.Invoke(this, EventArgs.Empty);
+		}
+	}
+
+	public class InterstitialAd
+	{
+		public event EventHandler<EventArgs> OnAdLoaded;
+		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+		public event EventHandler<EventArgs> OnAdClosed;
+
+		bool _loaded;
+
+		public InterstitialAd(string adUnitId) { }
+
+		public void LoadAd(AdRequest request)
+		{
+			_loaded = true;
+			OnAdLoaded?.Invoke(this, EventArgs.Empty);
+		}
+
+		public bool IsLoaded() { return _loaded; }
+
+		public void Show()
+		{
+			if(!_loaded) return;
+			_loaded = false;
+			OnAdClosed?.Invoke(this, EventArgs.Empty);
+		}
+
+		public void Destroy() { _loaded = false; }
+	}
+}
