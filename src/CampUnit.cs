@@ -111,7 +111,7 @@ public class CampUnit : MonoBehaviour , IChangeCell {
 			if (Save.SuuStockAdded >= Save.MAX_STOCK_ADD) {
 				return;
 			}
-			AlertViewController.Show(Data.g("add"), Data.g("wkaddsbj"), new AlertViewOptions{
+			AlertViewController.Show(Data.g("wkaddsbj"), Data.g("gtbns5", "1"), new AlertViewOptions{
 				cancelButtonTitle = Data.g("cnsl"),
 				cancelButtonDelegate = (() => {
 				}),

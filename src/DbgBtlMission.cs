@@ -37,6 +37,10 @@ public class DbgBtlMission : MonoBehaviour, IChangeCell
 
 	private void Start()
 	{
+		// Nothing has loaded the data and the save when this scene starts on its own.
+		Data.Load();
+		Save.Init();
+		Save.LoadDt();
 		ViewDbg();
 		_table.LoadData(0, false);
 		_table.SetChangeCellListener(this);

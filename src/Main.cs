@@ -2625,6 +2625,11 @@ public class Main : Manager, IChangeMenuTgl
 							{
 								_flgComplete = true;
 								Save.SuuStock ++;
+								// Clearing an area issues the quests set in it (QINF.map).
+								for (int q = 0; q < Save.quests.Count; q++)
+								{
+									if (Save.StsQuestRest(q) && Save.QuestInf(Save.quests[q]).map == _area) Save.HasseiQuest(q);
+								}
 							}
 							SaveAreaWait();
 							Save.SaveDt();

@@ -38,6 +38,9 @@ namespace UnityEngine
 			}
 		}
 
+		// Owners of the coroutines running now: a host may leave out endless ones, such as a badge's bounce.
+		public static List<MonoBehaviour> CoroutineOwners() { return coroutines.ConvertAll( co => co.owner ); }
+
 		public static bool Quitting { get; internal set; }
 
 		public static void AddScene( string name, Action build ) { scenes[ name ] = build; }
@@ -89,12 +92,10 @@ namespace UnityEngine
 			time = frame * (double)Time.deltaTime;
 		}
 
-		// Tests: everything goes, registrations stay.
+		// Tests: every scene object goes; registrations and the built prefabs stay, as assets outlive scenes.
 		public static void Reset()
 		{
 			foreach ( GameObject go in objects.ToArray() ) Kill( go );
-			foreach ( GameObject go in templates.Values ) Kill( go );
-			templates.Clear();
 			objects = new List<GameObject>();
 			coroutines.Clear();
 			doomed.Clear();
