@@ -163,7 +163,7 @@ public static class Host
 		switch (v) {
 		case Toggle tgl:
 			// A touch flips the toggle (a group that keeps one on refuses to turn its last one off).
-			if (tgl.interactable) {
+			if (tgl.interactable && tgl.enabled) {
 				tgl.isOn = !tgl.isOn;
 			}
 			return;

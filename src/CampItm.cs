@@ -102,13 +102,15 @@ public class CampItm : MonoBehaviour , IChangeCell {
 			switch(itmInf.type){
 			case 2:
 				_txtEx.text = Data.g("itmmada2");
+				_btn.transform.Find("Text").GetComponent<Text>().text = Data.g("goadd");
 				break;
 			default:
 				_txtEx.text = Data.g("itmmada");
 				break;
 			}
 			_inf.SetActive(false);
-			_btn.SetActive(false);
+			// The elixir's add button stays: a video gives the first ones.
+			_btn.SetActive(itmInf.type == 2);
 		}
 	}
 

@@ -33,7 +33,10 @@ namespace GoogleMobileAds.Api
 		// tests: the viewer closes the ad before its end, so no reward
 		public static bool CloseEarly = false;
 
-		public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
+		public static RewardBasedVideoAd Instance { get; private set; } = new RewardBasedVideoAd();
+
+		// tests: a new process gets a new ad object, without the listeners of the last one
+		public static void Reset() { Instance = new RewardBasedVideoAd(); CloseEarly = false; }
 
 		public event EventHandler<EventArgs> OnAdLoaded;
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;

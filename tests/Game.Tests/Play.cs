@@ -8,10 +8,15 @@ static class Play
 {
 	static StringWriter screen;
 
-	// A player's run: the save folder (a new empty one by default), then the scene the start loads first.
+	// A new process: the save folder (a new empty one by default), Save's statics start over (Save.Init skips
+	// once it has run), the ad service has no listeners, then the scene the start loads first.
 	public static string Start(string scene = "Camp", string dataDir = null)
 	{
 		Engine.Reset();
+		Data.Load();
+		Save.ClearDt();
+		Save.MaxCapital = 0;
+		GoogleMobileAds.Api.RewardBasedVideoAd.Reset();
 		dataDir = dataDir ?? Directory.CreateTempSubdirectory("game").FullName;
 		Environment.SetEnvironmentVariable("GAME_DATA", dataDir);
 		Host.Register();

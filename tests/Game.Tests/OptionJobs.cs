@@ -1,0 +1,140 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The options tab's jobs (J22-J27) and the automatic save with its error report (J28), played as taps.
+public class OptionJobs
+{
+	static readonly string[] Summon = { "Camp._tabs 1", "CampUnit.OnClickBtn", "PopupZknTableView.OnClickBtn", "AlertViewController.OnPressOKButton" };
+	static readonly string[] NetSave = { "Camp._tabs 4", "CampOption.OnClickBtnNetSave", "PopupNetSave.OnClickBtnSave", "AlertViewController.OnPressOKButton" };
+
+	[Fact]
+	public void OptionsSetVolumesSpeedAnimationAndSoundAndKeepThem()
+	{
+		string dir = Play.Start();
+		Play.Taps("Camp._tabs 4", "CampOption._slideBgm 0.2", "CampOption._slideSe 0.3", "CampOption._slideSpd 0.9", "CampOption._tglAnm");
+		Assert.Equal(0.2f, AppSound.instance.BGM_READY.volume);
+		Assert.True(AppSound.instance.BGM_READY.isPlaying);
+		Play.Taps("Camp._tabs 0");
+		Assert.Equal(0.3f, AppSound.SE_ON.volume);
+		Play.Taps("Camp._btnSound");
+		Assert.False(AppSound.instance.BGM_READY.isPlaying);
+
+		Play.Start("Camp", dir);
+		Assert.Equal(new object[] { 0.2f, 0.3f, 0.9f, false, false }, new object[] { Save.VolBgm, Save.VolSe, Save.SpdBtl, Save.AriAnmWaza, Save.FlgSound });
+		Assert.False(AppSound.instance.BGM_READY.isPlaying);
+		Play.Taps("Camp._btnSound");
+		Assert.True(AppSound.instance.BGM_READY.isPlaying);
+		Assert.Equal(0.2f, AppSound.instance.BGM_READY.volume);
+	}
+
+	[Fact]
+	public void NetSaveUploadsTheBackupAndShowsAndMailsItsId()
+	{
+		string dir = Play.Start();
+		Save.SuuStock = 5;
+		Save.SaveDt();
+		Play.Start("Camp", dir);
+		string id = Save.GetStrPswd();
+		string screen = Play.Taps(NetSave);
+		Assert.Contains("PopupNetSave(Clone)/txtID: ID:" + id, screen);
+		Assert.Contains("AlertView(Clone)/titleLabel: Saved", screen);
+		Assert.EndsWith("%0d%0a" + id, Play.Taps("AlertViewController.OnPressOKButton").Trim());
+		Assert.StartsWith(Save.PlayerPswd + "\t", File.ReadAllText(Path.Combine(dir, "netsave.txt")));
+
+		Play.Start("Camp", dir);
+		Assert.Equal(5, Save.vals[0]);
+	}
+
+	[Fact]
+	public void NetLoadRestoresTheBackupInALaterRunAndRefusesAWrongId()
+	{
+		string dir = Play.Start();
+		Play.Taps(Summon);
+		Play.Taps(NetSave);
+		string id = Save.GetStrPswd();
+
+		string dir2 = Directory.CreateTempSubdirectory("game").FullName;
+		File.Copy(Path.Combine(dir, "netsave.txt"), Path.Combine(dir2, "netsave.txt"));
+		Play.Start("Camp", dir2);
+		Assert.Null(Save.pals[0]);
+		Play.Taps("Camp._tabs 4", "CampOption.OnClickBtnNetSave");
+		// unknown at the server (another start time), then not an id at all
+		string screen = Play.Taps("PopupNetSave._inputID " + id.Substring(0, 10) + (id[10] == 'A' ? 'B' : 'A') + id.Substring(11), "PopupNetSave.OnClickBtnLoad", "AlertViewController.OnPressOKButton");
+		Assert.Contains("AlertView(Clone)/messageLabel: No data for this ID", screen);
+		screen = Play.Taps("AlertViewController.OnPressOKButton", "PopupNetSave._inputID abc", "PopupNetSave.OnClickBtnLoad", "AlertViewController.OnPressOKButton");
+		Assert.Contains("AlertView(Clone)/messageLabel: This ID is not valid.", screen);
+		Assert.Null(Save.pals[0]);
+
+		screen = Play.Taps("AlertViewController.OnPressOKButton", "PopupNetSave._inputID " + id, "PopupNetSave.OnClickBtnLoad", "AlertViewController.OnPressOKButton");
+		Assert.Contains("AlertView(Clone)/titleLabel: Loaded", screen);
+		screen = Play.Taps("AlertViewController.OnPressOKButton");
+		Assert.Contains("CampUnit/capital/txt: 50", screen);
+		Assert.Contains("cellBase(Clone)/txtTop: Kobold", screen);
+
+		Play.Start("Camp", dir2);
+		Assert.Equal(new object[] { 20, 50, id }, new object[] { Save.pals[0].kind, Save.Capital, Save.GetStrPswd() });
+	}
+
+	[Fact]
+	public void RankingSendsThePendingScoresAndShowsTheLeaderboard()
+	{
+		string dir = Play.Start();
+		Save.Capital = 900;
+		Save.survs[0] = 12;
+		Save.flgs[2] = true;
+		Save.SaveDt();
+		Play.Start("Camp", dir);
+		Social.Scores.Clear();
+		string screen = Play.Taps("Camp._tabs 4", "CampOption.OnClickBtnRanking");
+		Assert.Contains("leaderboard CAPITAL_LEADERBOARD_ID: 900", screen);
+		Assert.Contains("leaderboard LEADERBOARD_ID_0: 12", screen);
+
+		Play.Start("Camp", dir);
+		Assert.False(Save.flgs[17] || Save.NeedSendSurv());
+	}
+
+	[Fact]
+	public void DeleteAllDataStartsANewGame()
+	{
+		string dir = Play.Start();
+		Play.Taps(Summon);
+		string screen = Play.Taps("Camp._tabs 4", "CampOption.OnClickBtnAllDelete", "AlertViewController.OnPressOKButton");
+		Assert.Contains("CampUnit/capital/txt: 150", screen);
+		Assert.DoesNotContain("Kobold", screen);
+
+		Play.Start("Camp", dir);
+		Assert.Null(Save.pals[0]);
+		Assert.Equal(150, Save.Capital);
+	}
+
+	[Fact]
+	public void QuitAsksFirstAndSupportOpensThePage()
+	{
+		Play.Start();
+		string screen = Play.Taps("Camp._tabs 4", "CampOption.OnClickBtnSupport", "CampOption.OnClickBtnEnd", "AlertViewController.OnPressCancelButton");
+		Assert.Contains("OpenURL: http://support.example/unity/monfro/afa/index_en.html", screen);
+		Assert.Contains("AlertView(Clone)/messageLabel: Quit the game?", screen);
+		Assert.False(Engine.Quitting);
+		// the back key's call
+		Play.Taps("Camp.ConfEnd", "AlertViewController.OnPressOKButton");
+		Assert.True(Engine.Quitting);
+	}
+
+	[Fact]
+	public void ProgressIsSavedAutomaticallyAndAnUnreadableSaveIsReportedByMail()
+	{
+		string dir = Play.Start();
+		Play.Taps(Summon);
+		Play.Start("Camp", dir);
+		Assert.Contains("CampUnit/table/Content/cellBase(Clone)/txtTop: Kobold", Play.Screen);
+
+		foreach (string bin in Directory.GetFiles(dir, "bin*")) {
+			File.WriteAllText(bin, "corrupt");
+		}
+		Play.Start("Camp", dir);
+		Assert.Contains("AlertView(Clone)/titleLabel: Load error", Play.Screen);
+		Assert.Contains("OpenURL: mailto:support@mail.example?subject=", Play.Taps("AlertViewController.OnPressOKButton"));
+		Assert.True(Engine.Quitting);
+	}
+}
