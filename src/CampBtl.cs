@@ -57,6 +57,7 @@ public class CampBtl : MonoBehaviour , IChangeCell , IChangeMenuTgl{
 	/// Init keeps stg as the starting cursor.
 	/// </summary>
 	public void GoAreaStg(int area, int stg){
+		_tabs[0].isOn = true;
 		ChgTab (0, true);
 		_svArea = area;
 		Main._area = area;
@@ -166,10 +167,6 @@ public class CampBtl : MonoBehaviour , IChangeCell , IChangeMenuTgl{
 		}
 
 		int ixSelect = _table.LoadData (Main._area, isOpenEncore);
-		if(isOpenEncore){
-			// The encore row sits just after the base stages, so the selected index shifts by one.
-			ixSelect++;	// ｱﾝｺｰﾙが基本数のすぐ後にいるのでなおす
-		}
 		
 		// 初期カーソル位置
 		if(Main._area == _svArea && Main._noStg >= 0){
@@ -240,6 +237,8 @@ public class CampBtl : MonoBehaviour , IChangeCell , IChangeMenuTgl{
 		else if(_ixNow == -2){
 			_infStgs [0].View (Data.g("svlrec"), Save.StrRen (Save.survs[Main._area]));
 			_infStgs [1].View (Data.g("svlbns"), Data.g("svlbnsex", new string[]{ string.Empty+100, string.Empty+500 }));
+			_infStgsBase.SetActive (true);
+			_btn.StartBtn(Data.g("btlstt"), 0, 0);
 		}
 		else{
 			Save.Area area = Save.areas[Main._area][_ixNow];

@@ -955,7 +955,8 @@ public class Main : Manager, IChangeMenuTgl
 	{
 		if(chr == null) return;
 		_restUnits.Add(chr);
-		// The whole ally side is rebuilt without the unit, with no entry animation.
+		// The whole ally side is rebuilt without the unit, with no entry animation; the placement is kept first.
+		DeckHanei();
 		ClearChrs(0);
 		InitDeck(true);
 	}
@@ -2271,6 +2272,7 @@ public class Main : Manager, IChangeMenuTgl
 	{
 		StopSelMas();										// すべてのに升目対し次のアニメを止める ・選択されたマスを含め、点滅させず色も戻す・マス目のまわりの水色の光を透明化する
 		HideMark();											// ターンしてるマーク(黒背景に青色回転マーク)を非表示
+		EndDragMons();										// drops the ghost of a drag still in progress (start or deck switch mid-drag)
 		StopBtns();											// ボタンを非表示
 		updateHani();										// マスの色を変える処理
 		MsgInit();											// テキスト非表示
