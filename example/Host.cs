@@ -9,9 +9,9 @@ using UnityEngine.UI;
 public static class Host
 {
 	// Game time one tap may run before the host stops waiting for the game to settle.
-	public static float Bound = 600f;
+	const float Bound = 600f;
 	// Game time every tap runs at least (list snaps take 0.3 s and are neither a tween nor a coroutine).
-	public static float MinRun = 0.5f;
+	const float MinRun = 0.5f;
 
 	public static void Register()
 	{
@@ -34,7 +34,7 @@ public static class Host
 			return;
 		}
 		Console.WriteLine("> " + line);
-		List<string> words = Split(line);
+		var words = new List<string>(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
 		if (words[0] == "wait") {
 			Wait(float.Parse(words[1], CultureInfo.InvariantCulture));
 			return;
@@ -186,34 +186,5 @@ public static class Host
 			return Enum.Parse(t, s);
 		}
 		return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
-	}
-
-	// Words split at spaces; "double quotes" keep a string with spaces together.
-	static List<string> Split(string line)
-	{
-		var words = new List<string>();
-		int i = 0;
-		while (i < line.Length) {
-			if (line[i] == ' ') {
-				i++;
-			}
-			else if (line[i] == '"') {
-				int end = line.IndexOf('"', i + 1);
-				if (end < 0) {
-					end = line.Length;
-				}
-				words.Add(line.Substring(i + 1, end - i - 1));
-				i = end + 1;
-			}
-			else {
-				int end = line.IndexOf(' ', i);
-				if (end < 0) {
-					end = line.Length;
-				}
-				words.Add(line.Substring(i, end - i));
-				i = end;
-			}
-		}
-		return words;
 	}
 }

@@ -136,6 +136,17 @@ public class CampItm : MonoBehaviour , IChangeCell {
 	}
 	
 	public void GoReward() {
+		GoReward(() => {
+			// A reward gives 1 to 4 (Range's upper bound is excluded), capped to keep the
+			// total at 99 at most.
+			int suu = Mathf.Min(99 - Save.SuuItm0(25), Random.Range(1, 5));
+			AddItm(suu);
+			AlertViewController.Show(Data.g("omdt"), Data.g("rwdelxok", new string[]{ string.Empty+suu }));
+		});
+	}
+
+	// The reward video; ok runs when it was watched to the end (also CampUnit's slot reward).
+	public static void GoReward(System.Action ok) {
 		Camp.Instance.StartLoading(0f, 1f, 1f);
 		if (AdMobManager.DisplayReward(
 			(res)=>{
@@ -149,11 +160,7 @@ public class CampItm : MonoBehaviour , IChangeCell {
 					AlertViewController.Show(Data.g("err"), Data.g("rwdmsg2"));
 					break;
 				case AdMobManager.RESULT_REWARD.ok:
-					// A reward gives 1 to 4 (Range's upper bound is excluded), capped to keep the
-					// total at 99 at most.
-					int suu = Mathf.Min(99 - Save.SuuItm0(25), Random.Range(1, 5));
-					AddItm(suu);
-					AlertViewController.Show(Data.g("omdt"), Data.g("rwdelxok", new string[]{ string.Empty+suu }));
+					ok();
 					break;
 				}
 			}

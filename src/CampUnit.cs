@@ -53,7 +53,7 @@ public class CampUnit : MonoBehaviour , IChangeCell {
 
 		// Menu index = level, 0 = all levels.
 		_menuLv.AddTglBase(Data.g("all"), true, true);
-		for (int i = 1; i <= 4; i++) {
+		for (int i = 1; i <= Chara.LV_MAX; i++) {
 			_menuLv.AddTglBase("LV " + Chara.StrLv(i), false, true);
 		}
 		_menuLv.SetChangeTglDelegate(() => {
@@ -113,11 +113,12 @@ public class CampUnit : MonoBehaviour , IChangeCell {
 			}
 			AlertViewController.Show(Data.g("wkaddsbj"), Data.g("gtbns5", "1"), new AlertViewOptions{
 				cancelButtonTitle = Data.g("cnsl"),
-				cancelButtonDelegate = (() => {
-				}),
 				okButtonTitle = Data.g("lkmv"),
 				okButtonDelegate = (() => {
-					GoReward();
+					CampItm.GoReward(() => {
+						AddStock();
+						AlertViewController.Show(Data.g("omdt"), Data.g("gtbns5", "1"));
+					});
 				})
 			});
 			return;
@@ -171,30 +172,5 @@ public class CampUnit : MonoBehaviour , IChangeCell {
 		Save.SuuStockAdded++;
 		Save.SaveDt();
 		Init();
-	}
-
-	public void GoReward() {
-		Camp.Instance.StartLoading(0f, 1f, 1f);
-		if (AdMobManager.DisplayReward(
-			(res)=>{
-				Camp.Instance.StopLoading();
-				switch(res){
-				case AdMobManager.RESULT_REWARD.cancel:
-					AlertViewController.Show(Data.g("rwdsbj"), Data.g("rwdmsg"));
-					break;
-				case AdMobManager.RESULT_REWARD.notready:
-				default:
-					AlertViewController.Show(Data.g("err"), Data.g("rwdmsg2"));
-					break;
-				case AdMobManager.RESULT_REWARD.ok:
-					AddStock();
-					AlertViewController.Show(Data.g("omdt"), Data.g("gtbns5", "1"));
-					break;
-				}
-			}
-		)) {
-		} else {
-			Camp.Instance.StopLoading();
-		}
 	}
 }

@@ -179,9 +179,6 @@ public class Data : MonoBehaviour
   public enum WAZA_TYPE
   {
     non,
-    gyou,
-    retsu,
-    cross,
   };
   // 【アイテム】
   public const int MAX_SUU_ITM = 99;

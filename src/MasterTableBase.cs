@@ -17,12 +17,8 @@ public class MasterBase
 			if ( prop == null ) continue;
 			Type type = prop.PropertyType;
 			// Strings are set even when empty (their setters parse them); other empty cells keep the default.
-			if ( type == typeof( string ) ) {
-				prop.SetValue( this, cells[i], null );
-			}
-			else if ( cells[i].Length > 0 ) {
-				object val = type.IsEnum ? Enum.Parse( type, cells[i] ) : Convert.ChangeType( cells[i], type, CultureInfo.InvariantCulture );
-				prop.SetValue( this, val, null );
+			if ( type == typeof( string ) || cells[i].Length > 0 ) {
+				prop.SetValue( this, Convert.ChangeType( cells[i], type, CultureInfo.InvariantCulture ), null );
 			}
 		}
 	}

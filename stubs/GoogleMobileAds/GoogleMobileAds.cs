@@ -15,13 +15,10 @@ namespace GoogleMobileAds.Api
 
 	public class Reward : EventArgs
 	{
-		public string Type { get; set; }
-		public double Amount { get; set; }
 	}
 
 	public class AdFailedToLoadEventArgs : EventArgs
 	{
-		public string Message { get; set; }
 	}
 
 	public class CustomNativeEventArgs : EventArgs
@@ -57,7 +54,7 @@ namespace GoogleMobileAds.Api
 		{
 			if(!_loaded) return;
 			_loaded = false;
-			if(!CloseEarly) OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+			if(!CloseEarly) OnAdRewarded?.Invoke(this, new Reward());
 			OnAdClosed?.Invoke(this, EventArgs.Empty);
 		}
 	}

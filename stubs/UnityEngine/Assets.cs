@@ -10,7 +10,7 @@ namespace UnityEngine
 
 		public Rect rect { get { return new Rect( 0, 0, 100, 100 ); } }
 		public float pixelsPerUnit { get { return 100; } }
-		public Bounds bounds { get { return new Bounds( Vector3.zero, new Vector3( 1, 1, 0 ) ); } }
+		public Bounds bounds { get { return new Bounds { size = new Vector3( 1, 1, 0 ) }; } }
 	}
 
 	public class TextAsset : Object
@@ -57,7 +57,6 @@ namespace UnityEngine
 			}
 			set { m_Material = value; own = false; }
 		}
-		public Material sharedMaterial { get { return m_Material; } set { m_Material = value; own = false; } }
 	}
 
 	public class SpriteRenderer : Renderer
@@ -113,7 +112,5 @@ namespace UnityEngine
 		public void Play() { playing = true; }
 		public void PlayDelayed( float delay ) { playing = true; }
 		public void Stop() { playing = false; }
-		public void Pause() { playing = false; }
-		public void UnPause() { playing = true; }
 	}
 }

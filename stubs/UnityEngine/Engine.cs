@@ -10,7 +10,7 @@ namespace UnityEngine
 	// Stand-in for the Unity player: the host registers scenes and prefabs and drives the frames.
 	public static class Engine
 	{
-		internal const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+		private const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
 		private static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>( StringComparer.OrdinalIgnoreCase );
 		private static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>();
@@ -24,7 +24,7 @@ namespace UnityEngine
 		private static int templating;	// inside a prefab builder: objects made are templates
 		private static string pending;
 		internal static long frame;
-		internal static double time;
+		internal static double time { get { return frame * (double)Time.deltaTime; } }
 
 		public static readonly List<Func<bool>> BusyProbes = new List<Func<bool>>();
 
@@ -71,25 +71,26 @@ namespace UnityEngine
 					Call( mb, "Start" );
 				}
 			}
-			foreach ( MonoBehaviour mb in Behaviours() ) {
-				if ( mb.started && Live( mb ) ) Call( mb, "FixedUpdate" );
-			}
-			foreach ( MonoBehaviour mb in Behaviours() ) {
-				if ( mb.started && Live( mb ) ) Call( mb, "Update" );
-			}
+			Tick( "FixedUpdate" );
+			Tick( "Update" );
 			foreach ( Coroutine co in coroutines.ToArray() ) {
 				if ( !co.done && co.frame < frame ) Step( co );
 			}
-			foreach ( MonoBehaviour mb in Behaviours() ) {
-				if ( mb.started && Live( mb ) ) Call( mb, "LateUpdate" );
-			}
+			Tick( "LateUpdate" );
 			while ( doomed.Count > 0 ) {
 				Object o = doomed[ 0 ];
 				doomed.RemoveAt( 0 );
 				Kill( o );
 			}
 			frame++;
-			time = frame * (double)Time.deltaTime;
+		}
+
+		// A per-frame message to every started, live behaviour.
+		private static void Tick( string name )
+		{
+			foreach ( MonoBehaviour mb in Behaviours() ) {
+				if ( mb.started && Live( mb ) ) Call( mb, name );
+			}
 		}
 
 		// Tests: every scene object goes; registrations and the built prefabs stay, as assets outlive scenes.
@@ -101,7 +102,6 @@ namespace UnityEngine
 			doomed.Clear();
 			pending = null;
 			frame = 0;
-			time = 0;
 			Quitting = false;
 			Debug.unityLogger.logEnabled = true;
 			PlayerPrefs.Forget();
@@ -239,7 +239,7 @@ namespace UnityEngine
 			if ( t.destroyed || !t.enabled || !Wakeable( t.go ) ) return;
 			string path = t.go.name;
 			for ( Transform p = t.transform.parent; p != null; p = p.parent ) path = p.gameObject.name + "/" + path;
-			Console.WriteLine( path + ": " + ( t.text ?? "" ).Replace( "\r", "" ).Replace( "\n", "\\n" ) );
+			Console.WriteLine( path + ": " + t.text.Replace( "\r", "" ).Replace( "\n", "\\n" ) );
 		}
 
 		internal static void Destroy( Object obj )
@@ -270,15 +270,20 @@ namespace UnityEngine
 
 		// ---- messages ----
 
-		private static MethodInfo Message( Type type, string name )
+		// The first method of that name on the class or its bases, private too, with at most max parameters.
+		internal static MethodInfo Method( Type type, string name, int max )
 		{
-			if ( messages.TryGetValue( ( type, name ), out MethodInfo found ) ) return found;
-			for ( Type t = type; t != null && found == null; t = t.BaseType ) {
+			for ( Type t = type; t != null; t = t.BaseType ) {
 				foreach ( var m in t.GetMethods( Declared ) ) {
-					if ( m.Name == name && m.GetParameters().Length == 0 ) { found = m; break; }
+					if ( m.Name == name && m.GetParameters().Length <= max ) return m;
 				}
 			}
-			messages[ ( type, name ) ] = found;
+			return null;
+		}
+
+		private static MethodInfo Message( Type type, string name )
+		{
+			if ( !messages.TryGetValue( ( type, name ), out MethodInfo found ) ) messages[ ( type, name ) ] = found = Method( type, name, 0 );
 			return found;
 		}
 
@@ -297,21 +302,16 @@ namespace UnityEngine
 		}
 
 		// SendMessage: every MonoBehaviour on the object, private methods and bases too, 0 or 1 argument.
-		internal static void Send( GameObject go, string name, object value, bool hasValue )
+		internal static void Send( GameObject go, string name, object value )
 		{
 			foreach ( Component c in go.components.ToArray() ) {
 				if ( !( c is MonoBehaviour ) || c.destroyed ) continue;
-				MethodInfo m = null;
-				for ( Type t = c.GetType(); t != null && m == null; t = t.BaseType ) {
-					foreach ( var mi in t.GetMethods( Declared ) ) {
-						if ( mi.Name == name && mi.GetParameters().Length <= 1 ) { m = mi; break; }
-					}
-				}
+				MethodInfo m = Method( c.GetType(), name, 1 );
 				if ( m == null ) continue;
 				object[] args = null;
 				ParameterInfo[] ps = m.GetParameters();
 				if ( ps.Length == 1 ) {
-					object v = hasValue ? value : null;
+					object v = value;
 					Type pt = ps[ 0 ].ParameterType;
 					if ( v != null && !pt.IsInstanceOfType( v ) && v is IConvertible ) v = Convert.ChangeType( v, pt );
 					if ( v == null && pt.IsValueType ) v = Activator.CreateInstance( pt );
@@ -331,8 +331,7 @@ namespace UnityEngine
 				Debug.LogError( "Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!" );
 				return null;
 			}
-			Coroutine co = new Coroutine { owner = owner, frame = frame };
-			co.stack.Push( routine );
+			Coroutine co = new Coroutine { owner = owner, routine = routine, frame = frame };
 			coroutines.Add( co );
 			Step( co );
 			return co;
@@ -356,28 +355,15 @@ namespace UnityEngine
 		{
 			co.frame = frame;
 			if ( co.until > time ) return;
-			if ( co.waitFor != null && !co.waitFor.done ) return;
-			co.waitFor = null;
-			while ( !co.done ) {
-				IEnumerator top = co.stack.Peek();
-				bool more;
-				try { more = top.MoveNext(); }
-				catch ( Exception e ) {
-					Fault( co.owner.GetType().Name + " coroutine", e );
-					End( co );
-					return;
-				}
-				if ( !more ) {
-					co.stack.Pop();
-					if ( co.stack.Count == 0 ) End( co );
-					continue;
-				}
-				object y = top.Current;
-				if ( y is IEnumerator nested ) { co.stack.Push( nested ); continue; }
-				if ( y is WaitForSeconds w ) co.until = time + w.seconds - 1e-6;
-				else if ( y is Coroutine other ) co.waitFor = other;
+			bool more;
+			try { more = co.routine.MoveNext(); }
+			catch ( Exception e ) {
+				Fault( co.owner.GetType().Name + " coroutine", e );
+				End( co );
 				return;
 			}
+			if ( !more ) End( co );
+			else if ( co.routine.Current is WaitForSeconds w ) co.until = time + w.seconds - 1e-6;
 		}
 
 		// ---- Instantiate ----

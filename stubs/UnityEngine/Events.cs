@@ -4,17 +4,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-	public delegate void UnityAction<T0>( T0 arg0 );
-
 	// Listeners added by the scene builder stand for the inspector wiring: Instantiate copies them.
 	[Serializable]
 	public class UnityEvent<T0>
 	{
-		[SerializeField] private List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
+		[SerializeField] private List<Action<T0>> m_Calls = new List<Action<T0>>();
 
-		public void AddListener( UnityAction<T0> call ) { m_Calls.Add( call ); }
-		public void RemoveAllListeners() { m_Calls.Clear(); }
-		public void Invoke( T0 arg0 ) { foreach ( UnityAction<T0> call in m_Calls.ToArray() ) call( arg0 ); }
+		public void AddListener( Action<T0> call ) { m_Calls.Add( call ); }
+		public void Invoke( T0 arg0 ) { foreach ( Action<T0> call in m_Calls.ToArray() ) call( arg0 ); }
 	}
 }
 

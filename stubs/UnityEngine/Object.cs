@@ -15,8 +15,6 @@ namespace UnityEngine
 		public RequireComponent( Type requiredComponent ) { m_Type0 = requiredComponent; }
 	}
 
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
 	public class Object
 	{
 		internal bool destroyed;
@@ -141,13 +139,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		public T GetComponent<T>()
-		{
-			foreach ( Component c in components ) {
-				if ( !c.destroyed && c is T t ) return t;
-			}
-			return default( T );
-		}
+		public T GetComponent<T>() { return (T)(object)GetComponent( typeof( T ) ); }
 
 		public T[] GetComponents<T>()
 		{
@@ -171,9 +163,8 @@ namespace UnityEngine
 			return default( T );
 		}
 
-		public void SendMessage( string methodName ) { Engine.Send( this, methodName, null, false ); }
-		public void SendMessage( string methodName, object value ) { Engine.Send( this, methodName, value, true ); }
-		public void SendMessage( string methodName, object value, SendMessageOptions options ) { Engine.Send( this, methodName, value, true ); }
+		public void SendMessage( string methodName ) { Engine.Send( this, methodName, null ); }
+		public void SendMessage( string methodName, object value ) { Engine.Send( this, methodName, value ); }
 	}
 
 	public class Component : Object
@@ -187,8 +178,6 @@ namespace UnityEngine
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-		public void SendMessage( string methodName ) { go.SendMessage( methodName ); }
-		public void SendMessage( string methodName, object value ) { go.SendMessage( methodName, value ); }
 	}
 
 	public class Behaviour : Component
@@ -216,13 +205,9 @@ namespace UnityEngine
 		// Private IEnumerator methods of the class or its bases, with 0 or 1 argument.
 		public Coroutine StartCoroutine( string methodName, object value )
 		{
-			for ( Type t = GetType(); t != null; t = t.BaseType ) {
-				foreach ( var m in t.GetMethods( Engine.Declared ) ) {
-					if ( m.Name != methodName || !typeof( IEnumerator ).IsAssignableFrom( m.ReturnType ) ) continue;
-					int n = m.GetParameters().Length;
-					if ( n > 1 ) continue;
-					return StartCoroutine( (IEnumerator)m.Invoke( this, n == 0 ? null : new object[] { value } ) );
-				}
+			var m = Engine.Method( GetType(), methodName, 1 );
+			if ( m != null && typeof( IEnumerator ).IsAssignableFrom( m.ReturnType ) ) {
+				return StartCoroutine( (IEnumerator)m.Invoke( this, m.GetParameters().Length == 0 ? null : new object[] { value } ) );
 			}
 			Debug.LogError( "Coroutine '" + methodName + "' couldn't be started!" );
 			return null;
@@ -239,7 +224,7 @@ namespace UnityEngine
 		[SerializeField] private Vector3 m_LocalEuler;
 		[SerializeField] private Vector3 m_LocalScale = Vector3.one;
 
-		internal virtual void CopyPlace( Transform old )
+		internal void CopyPlace( Transform old )
 		{
 			p = old.p;
 			if ( p != null ) p.kids[ p.kids.IndexOf( old ) ] = this;
@@ -265,7 +250,7 @@ namespace UnityEngine
 			get { return p == null ? m_LocalEuler : p.eulerAngles + m_LocalEuler; }
 			set { m_LocalEuler = p == null ? value : value - p.eulerAngles; }
 		}
-		public Quaternion rotation { get { return Quaternion.Euler( eulerAngles.x, eulerAngles.y, eulerAngles.z ); } set { eulerAngles = value.eulerAngles; } }
+		public Quaternion rotation { get { return new Quaternion { eulerAngles = eulerAngles }; } set { eulerAngles = value.eulerAngles; } }
 
 		public void Rotate( float xAngle, float yAngle, float zAngle ) { m_LocalEuler = m_LocalEuler + new Vector3( xAngle, yAngle, zAngle ); }
 
@@ -289,19 +274,13 @@ namespace UnityEngine
 			else if ( was && !now ) Engine.Deactivate( gameObject );
 		}
 
-		// Direct children by name, inactive too; "a/b" walks down.
+		// Direct children by name, inactive too.
 		public Transform Find( string n )
 		{
-			Transform t = this;
-			foreach ( string part in n.Split( '/' ) ) {
-				Transform next = null;
-				foreach ( Transform k in t.kids ) {
-					if ( k.gameObject.name == part ) { next = k; break; }
-				}
-				if ( next == null ) return null;
-				t = next;
+			foreach ( Transform k in kids ) {
+				if ( k.gameObject.name == n ) return k;
 			}
-			return t;
+			return null;
 		}
 	}
 
@@ -344,21 +323,18 @@ namespace UnityEngine
 		}
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 		public WaitForSeconds( float seconds ) { this.seconds = seconds; }
 	}
 
-	// A running coroutine: a stack of iterators (nested IEnumerator yields run inside it).
-	public sealed class Coroutine : YieldInstruction
+	// A running coroutine: its iterator, stepped once a frame (null or WaitForSeconds yields).
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
-		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		internal IEnumerator routine;
 		internal double until;
-		internal Coroutine waitFor;
 		internal long frame;
 		internal bool done;
 	}

@@ -20,7 +20,6 @@ namespace UnityEngine
 		public static ILogger unityLogger { get; } = new Logger();
 
 		public static void Log( object message ) { Write( "", message ); }
-		public static void LogWarning( object message ) { Write( "Warning: ", message ); }
 		public static void LogError( object message ) { Write( "Error: ", message ); }
 
 		private static void Write( string kind, object message )
@@ -49,7 +48,7 @@ namespace UnityEngine
 
 	public enum RuntimePlatform { OSXPlayer, WindowsPlayer, IPhonePlayer, Android, LinuxPlayer }
 
-	public enum SystemLanguage { Chinese, English, Japanese, ChineseSimplified, ChineseTraditional, Unknown }
+	public enum SystemLanguage { Chinese, English, Japanese, ChineseSimplified, ChineseTraditional }
 
 	public static class Application
 	{
@@ -205,7 +204,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { }
 
 	public class GUIStyleState
 	{

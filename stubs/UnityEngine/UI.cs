@@ -10,7 +10,6 @@ namespace UnityEngine.UI
 		[SerializeField] private Color m_Color = Color.white;
 
 		public Color color { get { return m_Color; } set { m_Color = value; } }
-		public virtual void SetNativeSize() { }
 	}
 
 	public class Text : Graphic
@@ -35,7 +34,7 @@ namespace UnityEngine.UI
 		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
 
 		// The sprite's pixel size.
-		public override void SetNativeSize()
+		public void SetNativeSize()
 		{
 			if ( m_Sprite != null ) ( (RectTransform)transform ).sizeDelta = new Vector2( m_Sprite.rect.width, m_Sprite.rect.height );
 		}
@@ -62,18 +61,18 @@ namespace UnityEngine.UI
 		public ToggleGroup group { get { return m_Group; } set { m_Group = value; } }
 
 		// Fires only on a change; turning on turns the group's other active toggles off first.
-		public bool isOn { get { return m_IsOn; } set { Set( value, true ); } }
-
-		internal void Set( bool value, bool send )
-		{
-			if ( m_IsOn == value ) return;
-			bool inGroup = m_Group != null && gameObject.activeInHierarchy;
-			if ( !value && inGroup && !m_Group.allowSwitchOff && m_Group.OthersOn( this ).Count == 0 ) return;
-			m_IsOn = value;
-			if ( value && inGroup ) {
-				foreach ( Toggle t in m_Group.OthersOn( this ) ) t.Set( false, send );
+		public bool isOn {
+			get { return m_IsOn; }
+			set {
+				if ( m_IsOn == value ) return;
+				bool inGroup = m_Group != null && gameObject.activeInHierarchy;
+				if ( !value && inGroup && !m_Group.allowSwitchOff && m_Group.OthersOn( this ).Count == 0 ) return;
+				m_IsOn = value;
+				if ( value && inGroup ) {
+					foreach ( Toggle t in m_Group.OthersOn( this ) ) t.isOn = false;
+				}
+				onValueChanged.Invoke( value );
 			}
-			if ( send ) onValueChanged.Invoke( value );
 		}
 	}
 
@@ -92,11 +91,11 @@ namespace UnityEngine.UI
 			return list;
 		}
 
-		public void SetAllTogglesOff( bool sendCallback = true )
+		public void SetAllTogglesOff()
 		{
 			bool old = m_AllowSwitchOff;
 			m_AllowSwitchOff = true;
-			foreach ( Toggle t in OthersOn( null ) ) t.Set( false, sendCallback );
+			foreach ( Toggle t in OthersOn( null ) ) t.isOn = false;
 			m_AllowSwitchOff = old;
 		}
 	}
@@ -105,19 +104,14 @@ namespace UnityEngine.UI
 	{
 		[Serializable] public class SliderEvent : UnityEvent<float> { }
 
-		[SerializeField] private float m_MinValue;
-		[SerializeField] private float m_MaxValue = 1;
 		[SerializeField] private float m_Value;
 		public SliderEvent onValueChanged = new SliderEvent();
 
-		public float minValue { get { return m_MinValue; } set { m_MinValue = value; } }
-		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; } }
-
-		// Clamped to min..max; fires only on a change.
+		// Clamped to 0..1 (the code sets no other range); fires only on a change.
 		public float value {
 			get { return m_Value; }
 			set {
-				float v = Math.Min( Math.Max( value, m_MinValue ), m_MaxValue );
+				float v = Math.Min( Math.Max( value, 0f ), 1f );
 				if ( v == m_Value ) return;
 				m_Value = v;
 				onValueChanged.Invoke( v );
@@ -165,12 +159,10 @@ namespace UnityEngine.UI
 
 	public class ContentSizeFitter : MonoBehaviour { }
 
-	public class Shadow : MonoBehaviour
+	public class Outline : MonoBehaviour
 	{
 		[SerializeField] private Color m_EffectColor = new Color( 0, 0, 0, 0.5f );
 
 		public Color effectColor { get { return m_EffectColor; } set { m_EffectColor = value; } }
 	}
-
-	public class Outline : Shadow { }
 }

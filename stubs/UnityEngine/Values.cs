@@ -53,11 +53,8 @@ namespace UnityEngine
 	// Kept as Euler angles in degrees: the game only stores, copies and builds rotations.
 	public struct Quaternion
 	{
-		private Vector3 e;
-
 		public static Quaternion identity { get { return new Quaternion(); } }
-		public static Quaternion Euler( float x, float y, float z ) { Quaternion q = new Quaternion(); q.e = new Vector3( x, y, z ); return q; }
-		public Vector3 eulerAngles { get { return e; } set { e = value; } }
+		public Vector3 eulerAngles { get; set; }
 	}
 
 	public struct Color
@@ -109,9 +106,6 @@ namespace UnityEngine
 		[SerializeField] private int m_Top;
 		[SerializeField] private int m_Bottom;
 
-		public RectOffset() { }
-		public RectOffset( int left, int right, int top, int bottom ) { m_Left = left; m_Right = right; m_Top = top; m_Bottom = bottom; }
-
 		public int left { get { return m_Left; } set { m_Left = value; } }
 		public int right { get { return m_Right; } set { m_Right = value; } }
 		public int top { get { return m_Top; } set { m_Top = value; } }
@@ -120,26 +114,22 @@ namespace UnityEngine
 
 	public struct Bounds
 	{
-		public Bounds( Vector3 center, Vector3 size ) { this.center = center; this.size = size; }
-
-		public Vector3 center { get; set; }
 		public Vector3 size { get; set; }
 	}
 
 	public struct Keyframe
 	{
+		// The tangents are not kept: Evaluate is linear.
 		public Keyframe( float time, float value, float inTangent, float outTangent )
 		{
-			this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
+			this.time = time; this.value = value;
 		}
 
 		public float time { get; set; }
 		public float value { get; set; }
-		public float inTangent { get; set; }
-		public float outTangent { get; set; }
 	}
 
-	// Evaluate interpolates linearly between keys (tangents are kept but not used).
+	// Evaluate interpolates linearly between keys.
 	[Serializable]
 	public class AnimationCurve
 	{
@@ -147,7 +137,7 @@ namespace UnityEngine
 
 		public AnimationCurve( params Keyframe[] keys ) { m_Keys = keys ?? new Keyframe[ 0 ]; }
 
-		public Keyframe[] keys { get { return (Keyframe[])m_Keys.Clone(); } set { m_Keys = value; } }
+		public Keyframe[] keys { get { return (Keyframe[])m_Keys.Clone(); } }
 		public int length { get { return m_Keys.Length; } }
 
 		public float Evaluate( float time )
@@ -182,7 +172,6 @@ namespace UnityEngine
 	{
 		private static System.Random rnd = new System.Random();
 
-		public static void InitState( int seed ) { rnd = new System.Random( seed ); }
 		// max excluded
 		public static int Range( int min, int max ) { return max <= min ? min : rnd.Next( min, max ); }
 	}

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class iTween
 {
@@ -17,7 +16,7 @@ public class iTween
 		public float delay, time, t;
 		public string loop;		// "none", "loop" or "pingpong"
 		public bool started, done;
-		public object from, to;	// float, Vector2, Vector3 or Color; shakes keep the original in from and the amount in to
+		public object from, to;	// float or Vector3; shakes keep the original in from and the amount in to
 	}
 
 	// Ticks the tweens once a frame; lives on a hidden object kept across scene loads.
@@ -143,12 +142,11 @@ public class iTween
 	static void Begin(Tween tw)
 	{
 		Transform tr = tw.target.transform;
-		bool local = tw.args["islocal"] is bool && (bool)tw.args["islocal"];
-		Vector3 pos = local ? tr.localPosition : tr.position;
+		Vector3 pos = tr.position;
 		switch(tw.kind) {
 		case Kind.value:
-			tw.from = Val(tw.args["from"]);
-			tw.to = Val(tw.args["to"]);
+			tw.from = Num(tw.args["from"], 0f);
+			tw.to = Num(tw.args["to"], 0f);
 			break;
 		case Kind.moveTo:
 			tw.from = pos;
@@ -203,8 +201,7 @@ public class iTween
 		switch(tw.kind) {
 		case Kind.moveTo:
 		case Kind.moveBy:
-			if(tw.args["islocal"] is bool && (bool)tw.args["islocal"]) tr.localPosition = (Vector3)val;
-			else tr.position = (Vector3)val;
+			tr.position = (Vector3)val;
 			break;
 		case Kind.rotateTo:
 			tr.eulerAngles = (Vector3)val;
@@ -242,12 +239,6 @@ public class iTween
 		return o == null ? def : Convert.ToSingle(o);
 	}
 
-	static object Val(object o)
-	{
-		if(o is Vector3 || o is Vector2 || o is Color) return o;
-		return Num(o, 0f);
-	}
-
 	// the given x, y, z replace those of v
 	static Vector3 Axes(Hashtable args, Vector3 v)
 	{
@@ -268,46 +259,20 @@ public class iTween
 			Vector3 u = (Vector3)a, v = (Vector3)b;
 			return new Vector3(L(u.x, v.x, p), L(u.y, v.y, p), L(u.z, v.z, p));
 		}
-		if(a is Vector2) {
-			Vector2 u = (Vector2)a, v = (Vector2)b;
-			return new Vector2(L(u.x, v.x, p), L(u.y, v.y, p));
-		}
-		if(a is Color) {
-			Color u = (Color)a, v = (Color)b;
-			return new Color(L(u.r, v.r, p), L(u.g, v.g, p), L(u.b, v.b, p), L(u.a, v.a, p));
-		}
 		return L((float)a, (float)b, p);
 	}
 
-	// the alpha of what the target shows: a SpriteRenderer's colour, else a Renderer's material colour, and a UI Graphic's colour
+	// the alpha of the target's SpriteRenderer (the faded objects are sprites)
 	static float GetAlpha(GameObject go)
 	{
-		Renderer r = go.GetComponent<Renderer>();
-		if(r is SpriteRenderer) return ((SpriteRenderer)r).color.a;
-		if(r != null) return r.material.color.a;
-		Graphic g = go.GetComponent<Graphic>();
-		return g != null ? g.color.a : 1f;
+		return go.GetComponent<SpriteRenderer>().color.a;
 	}
 
 	static void SetAlpha(GameObject go, float a)
 	{
-		Renderer r = go.GetComponent<Renderer>();
-		if(r is SpriteRenderer) {
-			SpriteRenderer s = (SpriteRenderer)r;
-			Color c = s.color;
-			c.a = a;
-			s.color = c;
-		}
-		else if(r != null) {
-			Color c = r.material.color;
-			c.a = a;
-			r.material.color = c;
-		}
-		Graphic g = go.GetComponent<Graphic>();
-		if(g != null) {
-			Color c = g.color;
-			c.a = a;
-			g.color = c;
-		}
+		SpriteRenderer s = go.GetComponent<SpriteRenderer>();
+		Color c = s.color;
+		c.a = a;
+		s.color = c;
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -9,7 +8,7 @@ public class BattleJobs
 	[Fact]
 	public void PickingAStageAndLevelStartsThatBattleAndEndLeavesIt()
 	{
-		Battle.Seed(new[] { Battle.KOBOLD, 1 }, () => Save.areas[0][0].suuWin = 4);
+		Play.Seed(new[] { Battle.KOBOLD, 1 }, () => Save.areas[0][0].suuWin = 4);
 		string s = Play.Taps("Camp._tabs 0", "BtlTableViewController.ToCell 0", "MenuTgl[1]._tglBases 1", "CampBtl.OnClickBtn");
 		// The level menu (shown after 4 wins) lists LV 4 to 1: its second entry is LV 3.
 		Assert.Contains("Main/infArea/txtVal: Stage 1 / 7  LV 3", s);
@@ -21,7 +20,7 @@ public class BattleJobs
 	[Fact]
 	public void PlacementSwapsBenchesAndSwitchesDecksThenKeepsThePlacement()
 	{
-		string dir = Battle.Seed(new[] { Battle.KOBOLD, 1, 0, 1, 2, 1 }, () => {
+		string dir = Play.Seed(new[] { Battle.KOBOLD, 1, 0, 1, 2, 1 }, () => {
 			Save.IncDeck();
 			Save.pals[3] = new Chara();
 			Save.pals[3].Init(6, 1);
@@ -50,7 +49,7 @@ public class BattleJobs
 	[Fact]
 	public void ManualTurnsMoveAttackPassLetTheAiActAndEscape()
 	{
-		Battle.Seed(new[] { Battle.KOBOLD, 1 });
+		Play.Seed(new[] { Battle.KOBOLD, 1 });
 		Play.Taps("Camp._tabs 0", "CampBtl.OnClickBtn", "Main.OnClickRestart");
 		string s = Play.Taps(Battle.TapCell(3, 1));
 		Assert.Contains("Kobold</color> moved.", s);
@@ -61,7 +60,7 @@ public class BattleJobs
 		Assert.Equal(24 - 11, goblin.hp);
 		s = Play.Taps("Main.OnMenuPass");
 		Assert.Contains("Kobold</color> waited.", s);
-		s = Play.Taps("Main.OnMenuAuto");
+		Play.Taps("Main.OnMenuAuto");
 		Assert.Equal(24 - 22, goblin.hp);
 		s = Play.Taps("Main.OnMenuQuit", "AlertViewController.OnPressOKButton");
 		Assert.Contains("Enemy team</color> wins!", s);
@@ -71,7 +70,7 @@ public class BattleJobs
 	[Fact]
 	public void AutoTakesOverAManualTurnAndStaysOnForTheNextBattle()
 	{
-		string dir = Battle.Seed(new[] { Battle.KOBOLD, 1 });
+		string dir = Play.Seed(new[] { Battle.KOBOLD, 1 });
 		string s = Play.Taps("Camp._tabs 0", "CampBtl.OnClickBtn", "Main.OnClickRestart");
 		Assert.Contains("Main/wazas/tgls0/Label: Tackle", s);
 		s = Play.Taps("Main._tglAuto");
@@ -84,7 +83,7 @@ public class BattleJobs
 	[Fact]
 	public void WinningAStagePaysLevelsUpAndOffersOnceMoreNextAndEnd()
 	{
-		string dir = Battle.Seed(new[] { Battle.KOBOLD, 1 }, () => Save.areas[0][0].suuWin = 1);
+		string dir = Play.Seed(new[] { Battle.KOBOLD, 1 }, () => Save.areas[0][0].suuWin = 1);
 		string s = Play.Taps("Camp._tabs 0", "BtlTableViewController.ToCell 0", "CampBtl.OnClickBtn", "Main._tglAuto", "Main.OnClickRestart");
 		// The second win: half the prize, LV 2 enemies worth 200 EXP + 27 for the goblin's HP.
 		Assert.Contains("AlertView(Clone)/messageLabel: Got 50 CP!", s);
@@ -105,7 +104,7 @@ public class BattleJobs
 	[Fact]
 	public void LosingCountsALossAndOffersRetryAndEnd()
 	{
-		string dir = Battle.Seed(new[] { Battle.GOBLIN, 1 }, () => Battle.Won(0, 6));
+		string dir = Play.Seed(new[] { Battle.GOBLIN, 1 }, () => Play.Won(0, 6));
 		string s = Play.Taps("Camp._tabs 0", "CampBtl.OnClickBtn", "Main._tglAuto", "Main.OnClickRestart");
 		Assert.Contains("Enemy team</color> wins!", s);
 		Assert.Contains("Main/btnCenter0/Text: Retry", s);
@@ -120,9 +119,9 @@ public class BattleJobs
 	[Fact]
 	public void SurvivalRoundsKeepARecordUseElixirsAndResumeAfterSuspend()
 	{
-		string dir = Battle.Seed(new[] { Battle.FROST_DRAGON, 4, 19, 4, 9, 4 }, () => {
+		string dir = Play.Seed(new[] { Battle.FROST_DRAGON, 4, 19, 4, 9, 4 }, () => {
 			Save.activeAreas[1] = true;
-			Battle.Won(1, 2);
+			Play.Won(1, 2);
 			Save.AddItm(25, 3);
 		});
 		// The cursor starts on the last stage, the survival row is the one after it.
@@ -153,7 +152,7 @@ public class BattleJobs
 	[Fact]
 	public void ClearingAreaZeroIssuesAQuestThatIsPlayedThroughItsRoundsAndPaid()
 	{
-		string dir = Battle.Seed(new[] { Battle.FROST_DRAGON, 4 }, () => Battle.Won(0, 6));
+		string dir = Play.Seed(new[] { Battle.FROST_DRAGON, 4 }, () => Play.Won(0, 6));
 		Play.Taps("Camp._tabs 0", "CampBtl.OnClickBtn", "Main._tglAuto", "Main.OnClickRestart",
 			"AlertViewController.OnPressOKButton", "AlertViewController.OnPressOKButton", "AlertViewController.OnPressOKButton", "Main.OnClickBtn1");
 		string s = Play.Taps("Camp._tabs 0", "CampBtl._tabs 1");
@@ -172,7 +171,7 @@ public class BattleJobs
 	[Fact]
 	public void DebugLauncherStartsAnAreaZeroStageAndResetsTheData()
 	{
-		string dir = Battle.Seed(new[] { Battle.KOBOLD, 1 }, () => Battle.Won(0, 1));
+		string dir = Play.Seed(new[] { Battle.KOBOLD, 1 }, () => Play.Won(0, 1));
 		Play.Start("DbgBtl", dir);
 		string s = Play.Taps("BtlTableViewController.ToCell 1", "DbgBtlMission.OnClickBtn");
 		Assert.Contains("Main/infArea/txtVal: Stage 2 / 7", s);
@@ -183,33 +182,10 @@ public class BattleJobs
 	}
 }
 
-// Seeding and grid taps shared by the battle tests.
+// Units and grid taps shared by the battle tests.
 static class Battle
 {
 	public const int GOBLIN = 0, FROST_DRAGON = 5, KOBOLD = 20;
-
-	// A new game whose deck 1 holds the units (kind, lv pairs), with more seeding, saved and restarted in Camp.
-	public static string Seed(int[] kindLv, Action more = null)
-	{
-		string dir = Play.Start();
-		for (int i = 0; i < kindLv.Length / 2; i++) {
-			Save.pals[i] = new Chara();
-			Save.pals[i].Init(kindLv[i * 2], kindLv[i * 2 + 1]);
-			Save.decks[0][i] = i;
-		}
-		more?.Invoke();
-		Save.SaveDt();
-		Play.Start("Camp", dir);
-		return dir;
-	}
-
-	// The first n stages of the area won once.
-	public static void Won(int area, int n)
-	{
-		for (int i = 0; i < n; i++) {
-			Save.areas[area][i].suuWin = 1;
-		}
-	}
 
 	// The battle's units of a side (0 allies, 1 enemies).
 	public static Chara[] Chrs(int side)

@@ -23,7 +23,7 @@ public class BattleRules
 		chr.lv = 4;
 		Assert.Equal(-1, chr.GetExpNext());
 		// 290 + a LV 1 goblin (100 / 3 + 27 for its HP) = 350: LV 4 with 50 left over.
-		string dir = Battle.Seed(new[] { Battle.KOBOLD, 3 }, () => Save.pals[0].ex = 290);
+		string dir = Play.Seed(new[] { Battle.KOBOLD, 3 }, () => Save.pals[0].ex = 290);
 		string s = PlayStage();
 		Assert.Contains("Kobold</color> gained 60 EXP.", s);
 		Assert.Contains("Kobold</color> grew to LV 4!", s);
@@ -38,7 +38,7 @@ public class BattleRules
 	[Fact]
 	public void DamageTakesDefenceOffPhysicalHitsWithAFloorOfOneSameElementIsImmuneAndSanctuaryHalves()
 	{
-		Battle.Seed(new[] { Battle.KOBOLD, 1 });
+		Play.Seed(new[] { Battle.KOBOLD, 1 });
 		Play.Taps("Camp._tabs 0", "CampBtl.OnClickBtn");
 		Component main = Engine.Active(typeof(Main))[0];
 		MethodInfo getDamage = typeof(Main).GetMethod("getDamage", BindingFlags.Instance | BindingFlags.NonPublic);
@@ -68,7 +68,7 @@ public class BattleRules
 	[Fact]
 	public void AilmentsLastTheirTurnsHalveDefenceOrSpeedAndStop()
 	{
-		Battle.Seed(new[] { Battle.KOBOLD, 1 });
+		Play.Seed(new[] { Battle.KOBOLD, 1 });
 		Play.Taps("Camp._tabs 0", "CampBtl.OnClickBtn");
 		Chara kobold = Battle.Chrs(0)[0];
 		int yami = (int)Data.SICK.yami;
@@ -87,7 +87,7 @@ public class BattleRules
 	[Fact]
 	public void AFullDeckFillsTheAllySideAndTwoUnitsSwapPlaces()
 	{
-		string dir = Battle.Seed(Enumerable.Range(0, 9).SelectMany(i => new[] { Battle.KOBOLD, 1 }).ToArray());
+		string dir = Play.Seed(Enumerable.Range(0, 9).SelectMany(i => new[] { Battle.KOBOLD, 1 }).ToArray());
 		string s = Play.Taps("Camp._tabs 0", "CampBtl.OnClickBtn");
 		Assert.Equal(9 + 1, s.Split("Main/baseMini(Clone)/TxtLv: LV 1").Length - 1);
 		// (3,0) slot 0 onto (5,2) slot 8, then escape to save.
@@ -104,7 +104,7 @@ public class BattleRules
 	[InlineData(3, new[] { Battle.GOBLIN, 1, Battle.GOBLIN, 1 }, "The same species cannot join twice.")]
 	public void QuestRulesRefuseAPartyThatBreaksThem(int quest, int[] party, string ng)
 	{
-		Battle.Seed(party, () => Save.HasseiQuest(quest));
+		Play.Seed(party, () => Save.HasseiQuest(quest));
 		Play.Taps("Camp._tabs 0", "CampBtl._tabs 1", "CampQuest.OnClickBtn");
 		if (quest == 2) {
 			// No EXP in a level-limited quest: asked first.
@@ -118,7 +118,7 @@ public class BattleRules
 	public void QuestFieldPatternsSwitchCellsOffAndTheirUnitsSitOut()
 	{
 		// Quest 2's ally pattern switches column 5 off: the goblin there neither counts nor fights.
-		Battle.Seed(new[] { 4, 1 }, () => {
+		Play.Seed(new[] { 4, 1 }, () => {
 			Save.pals[1] = new Chara();
 			Save.pals[1].Init(Battle.GOBLIN, 1);
 			Save.decks[0][6] = 1;
@@ -135,7 +135,7 @@ public class BattleRules
 	[Fact]
 	public void FirstWinsGiveEachStageBonusOnceAndClearingTheAreaIssuesOnlyItsQuest()
 	{
-		string dir = Battle.Seed(new[] { Battle.FROST_DRAGON, 4 });
+		string dir = Play.Seed(new[] { Battle.FROST_DRAGON, 4 });
 		string ok = "AlertViewController.OnPressOKButton";
 		string s = PlayStage(ok, ok, "Main.OnClickRestart");
 		for (int stg = 1; stg < 7; stg++) {
@@ -154,7 +154,7 @@ public class BattleRules
 	[Fact]
 	public void AWonQuestIsReplayedForHalfThePrize()
 	{
-		string dir = Battle.Seed(new[] { Battle.FROST_DRAGON, 4 }, () => {
+		string dir = Play.Seed(new[] { Battle.FROST_DRAGON, 4 }, () => {
 			Save.HasseiQuest(0);
 			Save.PlayQuest(0);
 			Save.WinQuest(0);
@@ -172,10 +172,10 @@ public class BattleRules
 	[Fact]
 	public void StartIsRefusedWithoutADeckAndWhileTheClearedAreaZeroRests()
 	{
-		Battle.Seed(new int[0]);
+		Play.Seed(new int[0]);
 		string s = Play.Taps("Camp._tabs 0", "CampBtl.OnClickBtn");
 		Assert.Contains("AlertView(Clone)/messageLabel: Put a monster in a deck first.", s);
-		string dir = Battle.Seed(new[] { Battle.KOBOLD, 1 }, () => {
+		Play.Seed(new[] { Battle.KOBOLD, 1 }, () => {
 			for (int i = 0; i < 7; i++) {
 				Save.areas[0][i].suuWin = 4;
 			}
@@ -191,8 +191,8 @@ public class BattleRules
 	[Fact]
 	public void JumpingFromAnItemToItsStageBringsTheStageListBackFromTheQuestTab()
 	{
-		Battle.Seed(new[] { Battle.KOBOLD, 1 }, () => {
-			Battle.Won(0, 4);
+		Play.Seed(new[] { Battle.KOBOLD, 1 }, () => {
+			Play.Won(0, 4);
 			Save.IncItm(2);
 			Save.HasseiQuest(0);
 		});
@@ -205,9 +205,9 @@ public class BattleRules
 	public void TheSurvivalRowOffersStartEvenAfterALockedStage()
 	{
 		// Every area cleared enough to open area 0's survival while its stage 4 is still locked.
-		Battle.Seed(new[] { Battle.KOBOLD, 1 }, () => {
+		Play.Seed(new[] { Battle.KOBOLD, 1 }, () => {
 			for (int i = 1; i < Data.AREA_NM.Length; i++) {
-				Battle.Won(i, Data.GetSuuStg(i));
+				Play.Won(i, Data.GetSuuStg(i));
 			}
 			Save.areas[0][0].suuWin = 4;
 			Save.areas[0][1].suuWin = 3;

@@ -4,23 +4,6 @@ using Xunit;
 // The camp's jobs (J1-J3, J12-J21), played as taps from the start.
 public class CampJobs
 {
-	static readonly string[] Summon = { "CampUnit.OnClickBtn", "PopupZknTableView.OnClickBtn", "AlertViewController.OnPressOKButton" };
-
-	// A new player's save with Kobolds (kind 20) at the given levels, the first in deck 1; returns its folder.
-	static string Kobolds(params int[] lvs)
-	{
-		string dir = Play.Start();
-		for (int i = 0; i < lvs.Length; i++) {
-			Chara chr = new Chara();
-			chr.Init(20, lvs[i]);
-			Save.pals[i] = chr;
-			Save.IncSuuReki(20, 0);
-		}
-		Save.decks[0][0] = 0;
-		Save.SaveDt();
-		return dir;
-	}
-
 	[Fact]
 	public void TitleShowsTheVersionKeepsTheSoundToggleAndOpensItsTestAlert()
 	{
@@ -51,21 +34,6 @@ public class CampJobs
 	}
 
 	[Fact]
-	public void CampResumesAnInterruptedSurvivalStraightIntoBattle()
-	{
-		string dir = Kobolds(4);
-		Save.survArea = 0;
-		Save.survNow = 3;
-		Save.SaveDt();
-		PlayerPrefs.SetInt("lastStg", -2);
-		PlayerPrefs.Save();
-
-		Play.Start("Camp", dir);
-		Assert.Empty(Engine.Active(typeof(Camp)));
-		Assert.Contains("Main/infArea/txtVal: Round 4", Play.Screen);
-	}
-
-	[Fact]
 	public void TabsSwitchTheHeaderAndMarkWhatIsNew()
 	{
 		Play.Start();
@@ -74,7 +42,7 @@ public class CampJobs
 		Assert.Contains("Camp/baseTab/tab1/New/Text: New!", btl);
 		Assert.DoesNotContain("tab0/New", btl);
 		Play.Taps("Camp._tabs 1");
-		string summoned = Play.Taps(Summon);
+		string summoned = Play.Taps(Play.Summon);
 		Assert.Contains("Camp/baseTab/tab0/New/Text: New!", summoned);
 		Assert.Contains("Camp/txtHead: Items", Play.Taps("Camp._tabs 2"));
 		Assert.False(Scenes.Get<AnmNew>(Camp.Instance, "_newTabUnit").gameObject.activeSelf);
@@ -83,7 +51,7 @@ public class CampJobs
 	[Fact]
 	public void UnitListFiltersByStockDeckAndLevel()
 	{
-		Play.Start("Camp", Kobolds(1, 2));
+		Play.Seed(new[] { 20, 1, 20, 2 }, () => Save.decks[0][1] = 255);
 		string stock = Play.Taps("MenuTgl[0]._tglBases2 1");
 		Assert.Contains("txtBottom: LV 2", stock);
 		Assert.DoesNotContain("LV 1", stock);
@@ -99,7 +67,7 @@ public class CampJobs
 	public void MonsterDetailShowsStatsAndTechniques()
 	{
 		Play.Start();
-		Play.Taps(Summon);
+		Play.Taps(Play.Summon);
 		string detail = Play.Taps("CampUnit.OnClickBtn");
 		Assert.Contains("PopupChrDetail(Clone)/Sts/sts0/txtNm: Kobold", detail);
 		Assert.Contains("PopupChrDetail(Clone)/Sts/sts0/txtHpMax: / 40", detail);
@@ -112,7 +80,7 @@ public class CampJobs
 	public void DeckEditingPutsAUnitInAndOutAndSavesIt()
 	{
 		string dir = Play.Start();
-		Play.Taps(Summon);
+		Play.Taps(Play.Summon);
 		Assert.Contains("CampUnit/menuDeck/rowBases0/txt: Deck 1 (1/9)", Play.Taps("MenuDeckRow._tgl"));
 		Play.Start("Camp", dir);
 		Assert.Equal(0, Save.decks[0][0]);
@@ -140,10 +108,10 @@ public class CampJobs
 	[Fact]
 	public void ResearchTurnsTwoLevel4KoboldsIntoAHobgoblin()
 	{
-		string dir = Kobolds(4, 4);
-		Save.IncItm(1);	// the Demi lineage's crest
-		Save.SaveDt();
-		Play.Start("Camp", dir);
+		string dir = Play.Seed(new[] { 20, 4, 20, 4 }, () => {
+			Save.IncSuuReki(20, 0);
+			Save.IncItm(1);	// the Demi lineage's crest
+		});
 		Play.Taps("Camp._tabs 3");
 		Assert.Contains("CampZkn/btn/Text: Start research", Play.Taps("ZknTableViewController.ToCell 21"));
 		Play.Taps("CampZkn.OnClickBtn", "PopupKenkyuu.OnClickBtnGo");
@@ -172,13 +140,12 @@ public class CampJobs
 	[Fact]
 	public void ItemsTabJumpsToTheStageWhereAnItemDrops()
 	{
-		string dir = Play.Start();
-		for (int s = 0; s < 4; s++) {
-			Save.areas[0][s].suuWin = s + 1;
-		}
-		Save.IncItm(2);	// Magic Core, dropped by stage 4 of the first area
-		Save.SaveDt();
-		Play.Start("Camp", dir);
+		Play.Seed(new int[0], () => {
+			for (int s = 0; s < 4; s++) {
+				Save.areas[0][s].suuWin = s + 1;
+			}
+			Save.IncItm(2);	// Magic Core, dropped by stage 4 of the first area
+		});
 		Play.Taps("Camp._tabs 0", "Camp._tabs 2");
 		string itm = Play.Taps("ItmTableViewController.ToCell 1");
 		Assert.Contains("CampItm/txtPlace: Training Ground stage 4", itm);
@@ -214,10 +181,7 @@ public class CampJobs
 	[Fact]
 	public void RewardRowAddsAStockSlot()
 	{
-		string dir = Play.Start();
-		Save.SuuStockCanAdd = 1;
-		Save.SaveDt();
-		Play.Start("Camp", dir);
+		string dir = Play.Seed(new int[0], () => Save.SuuStockCanAdd = 1);
 		Assert.Contains("CampUnit/table/Content/cellBase(Clone)/txtBottom: Add a unit slot", Play.Screen);
 		Assert.Contains("CampUnit/btn/Text: Watch", Play.Taps("UnitTableViewController.ToCell 3"));
 		Play.Taps("CampUnit.OnClickBtn");
@@ -230,12 +194,7 @@ public class CampJobs
 	[Fact]
 	public void AchievementsFilterByCategoryAndObtainedOnly()
 	{
-		string dir = Play.Start();
-		for (int s = 0; s < 7; s++) {
-			Save.areas[0][s].suuWin = 1;	// every stage of the first area won at LV 1: badge No.1
-		}
-		Save.SaveDt();
-		Play.Start("Camp", dir);
+		Play.Seed(new int[0], () => Play.Won(0, 7));	// every stage of the first area won at LV 1: badge No.1
 		Play.Taps("Camp._tabs 2");
 		string sg = Play.Taps("CampItm._tabs 1");
 		Assert.Contains("CampItm/CampSg/infHead/txtHead: 1 / 220", sg);

@@ -1,5 +1,4 @@
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 // The rules the camp's jobs rest on: research, achievements' order, decks, the summon's capital check.
@@ -45,13 +44,11 @@ public class CampRules
 	[Fact]
 	public void ResearchWithTheCoreWarnsAndUsesItUp()
 	{
-		string dir = Play.Start();
-		Kobold(0, 4);
-		Save.IncSuuReki(20, 0);
-		Save.IncItm(1);
-		Save.IncItm(2);
-		Save.SaveDt();
-		Play.Start("Camp", dir);
+		string dir = Play.Seed(new[] { 20, 4 }, () => {
+			Save.IncSuuReki(20, 0);
+			Save.IncItm(1);
+			Save.IncItm(2);
+		});
 		Play.Taps("Camp._tabs 3", "ZknTableViewController.ToCell 22", "CampZkn.OnClickBtn");
 		Assert.Contains("\\nA rare item will be used up.", Play.Taps("PopupKenkyuu.OnClickBtnGo"));
 		Assert.Contains("Kobold Shaman can now be summoned!", Play.Taps("AlertViewController.OnPressOKButton"));
@@ -106,10 +103,7 @@ public class CampRules
 	[Fact]
 	public void SummonRefusesWhenCapitalIsShortAndTakesItAllWhenExact()
 	{
-		string dir = Play.Start();
-		Save.Capital = 99;
-		Save.SaveDt();
-		Play.Start("Camp", dir);
+		string dir = Play.Seed(new int[0], () => Save.Capital = 99);
 		Play.Taps("CampUnit.OnClickBtn", "PopupZknTableView.OnClickBtn");
 		Assert.Contains("AlertView(Clone)/messageLabel: Not enough CP.", Play.Taps("AlertViewController.OnPressOKButton"));
 		Assert.Equal(99, Save.Capital);

@@ -5,7 +5,6 @@ using Xunit;
 // The options tab's jobs (J22-J27) and the automatic save with its error report (J28), played as taps.
 public class OptionJobs
 {
-	static readonly string[] Summon = { "Camp._tabs 1", "CampUnit.OnClickBtn", "PopupZknTableView.OnClickBtn", "AlertViewController.OnPressOKButton" };
 	static readonly string[] NetSave = { "Camp._tabs 4", "CampOption.OnClickBtnNetSave", "PopupNetSave.OnClickBtnSave", "AlertViewController.OnPressOKButton" };
 
 	[Fact]
@@ -31,10 +30,7 @@ public class OptionJobs
 	[Fact]
 	public void NetSaveUploadsTheBackupAndShowsAndMailsItsId()
 	{
-		string dir = Play.Start();
-		Save.SuuStock = 5;
-		Save.SaveDt();
-		Play.Start("Camp", dir);
+		string dir = Play.Seed(new int[0], () => Save.SuuStock = 5);
 		string id = Save.GetStrPswd();
 		string screen = Play.Taps(NetSave);
 		Assert.Contains("PopupNetSave(Clone)/txtID: ID:" + id, screen);
@@ -50,7 +46,7 @@ public class OptionJobs
 	public void NetLoadRestoresTheBackupInALaterRunAndRefusesAWrongId()
 	{
 		string dir = Play.Start();
-		Play.Taps(Summon);
+		Play.Taps(Play.Summon);
 		Play.Taps(NetSave);
 		string id = Save.GetStrPswd();
 
@@ -79,12 +75,11 @@ public class OptionJobs
 	[Fact]
 	public void RankingSendsThePendingScoresAndShowsTheLeaderboard()
 	{
-		string dir = Play.Start();
-		Save.Capital = 900;
-		Save.survs[0] = 12;
-		Save.flgs[2] = true;
-		Save.SaveDt();
-		Play.Start("Camp", dir);
+		string dir = Play.Seed(new int[0], () => {
+			Save.Capital = 900;
+			Save.survs[0] = 12;
+			Save.flgs[2] = true;
+		});
 		Social.Scores.Clear();
 		string screen = Play.Taps("Camp._tabs 4", "CampOption.OnClickBtnRanking");
 		Assert.Contains("leaderboard CAPITAL_LEADERBOARD_ID: 900", screen);
@@ -98,7 +93,7 @@ public class OptionJobs
 	public void DeleteAllDataStartsANewGame()
 	{
 		string dir = Play.Start();
-		Play.Taps(Summon);
+		Play.Taps(Play.Summon);
 		string screen = Play.Taps("Camp._tabs 4", "CampOption.OnClickBtnAllDelete", "AlertViewController.OnPressOKButton");
 		Assert.Contains("CampUnit/capital/txt: 150", screen);
 		Assert.DoesNotContain("Kobold", screen);
@@ -125,7 +120,7 @@ public class OptionJobs
 	public void ProgressIsSavedAutomaticallyAndAnUnreadableSaveIsReportedByMail()
 	{
 		string dir = Play.Start();
-		Play.Taps(Summon);
+		Play.Taps(Play.Summon);
 		Play.Start("Camp", dir);
 		Assert.Contains("CampUnit/table/Content/cellBase(Clone)/txtTop: Kobold", Play.Screen);
 

@@ -4,14 +4,6 @@ using Xunit;
 // The rules the save jobs rest on: the save format and its upgrades, the net-save id, the data tables.
 public class SaveRules
 {
-	// Tables loaded and a new player's save, as Camp's start-up leaves them in a new process.
-	static void NewPlayer()
-	{
-		Data.Load();
-		Save.ClearDt();
-		Save.MaxCapital = 0;
-	}
-
 	static Chara Unit(int kind, int lv, int ex, int hp, int cp)
 	{
 		Chara chr = new Chara();
@@ -22,7 +14,7 @@ public class SaveRules
 	[Fact]
 	public void BinSaveAndBinLoadRoundTripTheProgress()
 	{
-		NewPlayer();
+		Play.NewPlayer();
 		Save.Capital = 1234;
 		Save.pals[0] = Unit(4, 3, 25, 7, 2);
 		Save.pals[2] = Unit(9, 1, 0, 1, 0);
@@ -115,7 +107,7 @@ public class SaveRules
 	public void BinLoadUpgradesOlderSaves()
 	{
 		// version 12: crests used up come back, the stage 9-6 stock slot and the stage 5-12 item are granted
-		NewPlayer();
+		Play.NewPlayer();
 		Save.BinLoad(OldSave(12));
 		Chara ff = Save.pals[0];
 		Assert.Equal(new[] { 3, 2, 10, ff.getStsMhp() }, new[] { ff.kind, ff.lv, ff.ex, ff.hp });
@@ -125,7 +117,7 @@ public class SaveRules
 		Assert.False(Save.flgs[13]);
 
 		// version 29: only the survival record's flag is still missing
-		NewPlayer();
+		Play.NewPlayer();
 		Save.BinLoad(OldSave(29));
 		Assert.Equal(new[] { 500, 800, 3, 0 }, new[] { Save.Capital, Save.MaxCapital, Save.SuuStock, Save.SuuStockCanAdd });
 		Assert.Equal(new[] { 0, -1 }, new[] { Save.SuuItm0(1), Save.SuuItm0(7) });
@@ -136,7 +128,7 @@ public class SaveRules
 	[Fact]
 	public void NetSaveIdDecodesToThePlayersPasswordAndRejectsMalformedIds()
 	{
-		NewPlayer();
+		Play.NewPlayer();
 		string id = Save.GetStrPswd();
 		Assert.Equal(20, id.Length);
 		Assert.Equal(Save.PlayerPswd, Save.PswdFromStr(id));
