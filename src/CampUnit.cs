@@ -43,7 +43,7 @@ public class CampUnit : MonoBehaviour , IChangeCell {
 
 	private void InitMenu() {
 		_menuType.AddTglBase(Data.g("all"), true, true);
-		_menuType.AddTglBase("Stock", false, true);
+		_menuType.AddTglBase(Data.g("stck"), false, true);
 		for (int i = 0; i < Save.decks.Length; i++) {
 			_menuType.AddTglBase(Data.g("deckno", "" + (i + 1)), false, true);
 		}
