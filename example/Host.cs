@@ -26,7 +26,8 @@ public static class Host
 	}
 
 	// One line of input: "Type.Method args", "Type[i].Method args", "Type.field [arg]" (a touch on that
-	// toggle, slider or input field), "wait S"; '#' starts a comment.
+	// toggle, slider or input field), "wait S", "key K" (the back key is Escape); '#' starts a comment.
+	// Each line but a release (a method named ...Up) is a press in the frame it lands in.
 	public static void Tap(string line)
 	{
 		line = line.Trim();
@@ -39,12 +40,20 @@ public static class Host
 			Wait(float.Parse(words[1], CultureInfo.InvariantCulture));
 			return;
 		}
+		if (words[0] == "key") {
+			Input.PressKey(Enum.Parse<KeyCode>(words[1]));
+			RunUntilIdle();
+			return;
+		}
 		int dot = words[0].LastIndexOf('.');
 		if (dot < 0) {
 			Console.WriteLine("? " + line);
 			return;
 		}
 		Component target = Find(words[0].Substring(0, dot));
+		if (!words[0].EndsWith("Up")) {
+			Input.Press();
+		}
 		if (target != null) {
 			try {
 				Touch(target, words[0].Substring(dot + 1), words.GetRange(1, words.Count - 1));
@@ -79,7 +88,7 @@ public static class Host
 	// Busy: a tween or coroutine runs, or the battle counts down or moves on by itself.
 	static bool Busy()
 	{
-		if (Engine.Busy && !OnlyBadges()) {
+		if (!OnlyEndless()) {
 			return true;
 		}
 		foreach (Component c in Engine.Active(typeof(Main))) {
@@ -98,10 +107,11 @@ public static class Host
 		return false;
 	}
 
-	// The "New!" badges (AnmNew) bounce in a coroutine that never ends: running alone, they are no work.
-	static bool OnlyBadges()
+	// The "New!" badges (AnmNew) bounce in a coroutine, and an ailment's tint (Monster.AnimSick) in a chain of
+	// tweens, that never end: running alone, they are no work.
+	static bool OnlyEndless()
 	{
-		return Engine.CoroutineOwners().TrueForAll(o => o is AnmNew) && !Engine.BusyProbes.Exists(p => p());
+		return Engine.CoroutineOwners().TrueForAll(o => o is AnmNew) && iTween.Running().TrueForAll(a => "UpdateAnimSick".Equals(a["onupdate"]));
 	}
 
 	// "Type" or "Type[i]": the i-th active component of that type, in creation order.

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
@@ -25,18 +26,6 @@ namespace UnityEngine
 		private static string pending;
 		internal static long frame;
 		internal static double time { get { return frame * (double)Time.deltaTime; } }
-
-		public static readonly List<Func<bool>> BusyProbes = new List<Func<bool>>();
-
-		public static bool Busy {
-			get {
-				if ( coroutines.Count > 0 ) return true;
-				foreach ( var probe in BusyProbes ) {
-					if ( probe() ) return true;
-				}
-				return false;
-			}
-		}
 
 		// Owners of the coroutines running now: a host may leave out endless ones, such as a badge's bounce.
 		public static List<MonoBehaviour> CoroutineOwners() { return coroutines.ConvertAll( co => co.owner ); }
@@ -105,6 +94,7 @@ namespace UnityEngine
 			Quitting = false;
 			Debug.unityLogger.logEnabled = true;
 			PlayerPrefs.Forget();
+			Input.Forget();
 		}
 
 		internal static GameObject Template( string path )
@@ -426,8 +416,8 @@ namespace UnityEngine
 			if ( v is Delegate d ) {
 				Delegate r = null;
 				foreach ( Delegate one in d.GetInvocationList() ) {
-					Delegate n = one.Target is Object ot && map.TryGetValue( ot, out Object nt ) ? Delegate.CreateDelegate( d.GetType(), nt, one.Method ) : one;
-					r = Delegate.Combine( r, n );
+					object t = CopyValue( one.Target, map );
+					r = Delegate.Combine( r, t == one.Target || t == Skip ? one : Delegate.CreateDelegate( d.GetType(), t, one.Method ) );
 				}
 				return r;
 			}
@@ -441,7 +431,8 @@ namespace UnityEngine
 				foreach ( object e in (IList)v ) n.Add( CopyValue( e, map ) );
 				return n;
 			}
-			if ( type.IsDefined( typeof( SerializableAttribute ), false ) ) {
+			// A lambda's captured variables are copied too, so the objects it captured are re-pointed.
+			if ( type.IsDefined( typeof( SerializableAttribute ), false ) || type.IsDefined( typeof( CompilerGeneratedAttribute ), false ) ) {
 				object n = Activator.CreateInstance( type, true );
 				CopyFields( v, n, map );
 				return n;

@@ -37,24 +37,30 @@ namespace UnityEngine
 
 	public enum KeyCode { Escape = 27 }
 
-	// Nothing is ever pressed.
+	// The host's touches: a press, or a key, is down in the frame it lands in.
 	public static class Input
 	{
+		private static long pressFrame = -1, keyFrame = -1;
+		private static KeyCode key;
+
+		public static void Press() { pressFrame = Engine.frame; }
+		public static void PressKey( KeyCode k ) { key = k; keyFrame = Engine.frame; }
+		internal static void Forget() { pressFrame = keyFrame = -1; }
+
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		public static bool GetKeyDown( KeyCode key ) { return false; }
-		public static bool GetMouseButtonDown( int button ) { return false; }
+		public static bool GetKeyDown( KeyCode k ) { return keyFrame == Engine.frame && key == k; }
+		public static bool GetMouseButtonDown( int button ) { return button == 0 && pressFrame == Engine.frame; }
 		public static float GetAxisRaw( string axisName ) { return 0; }
 	}
 
-	public enum RuntimePlatform { OSXPlayer, WindowsPlayer, IPhonePlayer, Android, LinuxPlayer }
+	public enum RuntimePlatform { IPhonePlayer, Android }
 
 	public enum SystemLanguage { Chinese, English, Japanese, ChineseSimplified, ChineseTraditional }
 
 	public static class Application
 	{
-		public static RuntimePlatform platform {
-			get { return OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer; }
-		}
+		// The phone the game is made for.
+		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
 		// From LANGUAGE or LANG: "ja..." is Japanese, anything else English.
 		public static SystemLanguage systemLanguage {

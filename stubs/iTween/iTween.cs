@@ -27,7 +27,6 @@ public class iTween
 
 	static readonly List<Tween> _tweens = new List<Tween>();
 	static Runner _runner;
-	static bool _probeAdded;
 	static readonly System.Random _rnd = new System.Random(1);
 
 	public static Hashtable Hash(params object[] args)
@@ -49,6 +48,9 @@ public class iTween
 	public static void ShakeScale(GameObject target, Hashtable args) { Add(target, args, Kind.shakeScale); }
 	public static void FadeTo(GameObject target, Hashtable args) { Add(target, args, Kind.fadeTo); }
 
+	// The arguments of the tweens that run now and will end by themselves (a host waits for them).
+	public static List<Hashtable> Running() { return _tweens.FindAll(tw => !tw.done && tw.loop == "none" && tw.target != null).ConvertAll(tw => tw.args); }
+
 	public static void Stop(GameObject target) { Stop(target, null); }
 
 	// type: "value", "move", "rotate", "scale", "shake" or "fade"; null stops every tween of the target
@@ -69,10 +71,6 @@ public class iTween
 			GameObject go = new GameObject("iTween");
 			_runner = go.AddComponent<Runner>();
 			UnityEngine.Object.DontDestroyOnLoad(go);
-			if(!_probeAdded) {
-				_probeAdded = true;
-				Engine.BusyProbes.Add(() => _tweens.Exists(tw => !tw.done && tw.loop == "none" && tw.target != null));
-			}
 		}
 		// a new tween of the same kind replaces the old one on that object; value tweens run side by side
 		if(kind != Kind.value) {

@@ -27,16 +27,16 @@ public class BattleJobs
 			Save.decks[1][0] = 3;
 		});
 		Play.Taps("Camp._tabs 0", "CampBtl.OnClickBtn");
-		// Slot 0 (3,0) to the empty (4,1); the unit of slot 1 (3,1) picked up, dropped in the trash, the pick-up let go.
+		// Slot 0 (3,0) to the empty (4,1), decks switched; the unit of slot 1 (3,1) picked up and dropped in the trash
+		// (the press ends the pick-up), then another ally picked up.
 		Play.Taps(Battle.TapCell(3, 0));
 		Play.Taps(Battle.TapCell(4, 1));
+		Play.Taps("MenuTgl._tglBases 1", "MenuTgl._tglBases 0");
 		Play.Taps(Battle.TapCell(3, 1));
 		Play.Taps("Main.SelGomiDown");
-		Play.Taps(Battle.TapCell(3, 1));
-		Play.Taps("MenuTgl._tglBases 1", "MenuTgl._tglBases 0");
-		Play.Taps(Battle.TapCell(3, 2));
+		Assert.DoesNotContain("Exception", Play.Taps(Battle.TapCell(3, 2)));
 		string s = Play.Taps("Main.OnClickRestart");
-		Assert.Contains("Main/wazas/tgls0/Label: Claw", s);
+		Assert.Contains("Main/infTurn/txtHead: Turn 1", s);
 		// Started while picking up a unit: no dragged copy is left over (2 allies, 1 enemy).
 		Assert.Equal(3, Engine.Active(typeof(Monster)).Count);
 		// Leaving by escape saves; the kobold stays on (4,1) = slot 4, the benched goblin is still in the deck.

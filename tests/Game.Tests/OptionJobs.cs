@@ -107,12 +107,13 @@ public class OptionJobs
 	public void QuitAsksFirstAndSupportOpensThePage()
 	{
 		Play.Start();
-		string screen = Play.Taps("Camp._tabs 4", "CampOption.OnClickBtnSupport", "CampOption.OnClickBtnEnd", "AlertViewController.OnPressCancelButton");
+		string screen = Play.Taps("Camp._tabs 4");
+		Assert.True(Scenes.Get<Btn>(Engine.Active(typeof(CampOption))[0], "_btnEnd").gameObject.activeInHierarchy);
+		screen = Play.Taps("CampOption.OnClickBtnSupport", "CampOption.OnClickBtnEnd", "AlertViewController.OnPressCancelButton");
 		Assert.Contains("OpenURL: http://support.example/unity/monfro/afa/index_en.html", screen);
 		Assert.Contains("AlertView(Clone)/messageLabel: Quit the game?", screen);
 		Assert.False(Engine.Quitting);
-		// the back key's call
-		Play.Taps("Camp.ConfEnd", "AlertViewController.OnPressOKButton");
+		Play.Taps("key Escape", "AlertViewController.OnPressOKButton");
 		Assert.True(Engine.Quitting);
 	}
 

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 
 // Plays the game as the start does (its scene builders, frame loop and taps) in a fresh save folder,
-// and keeps what the screen printed.
+// and keeps what the screen (and the log) printed.
 static class Play
 {
 	static StringWriter screen;
@@ -20,6 +20,7 @@ static class Play
 		Host.Register();
 		screen = new StringWriter();
 		Console.SetOut(screen);
+		Console.SetError(screen);
 		Host.Start(scene);
 		return dataDir;
 	}
