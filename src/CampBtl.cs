@@ -62,6 +62,10 @@ public class CampBtl : MonoBehaviour , IChangeCell , IChangeMenuTgl{
 		_svArea = area;
 		Main._area = area;
 		Main._noStg = stg;
+		// Before Start has added the area toggles, Start itself picks up Main._area and _noStg.
+		if(!_started){
+			return;
+		}
 		_menuArea.ChgTgl (area);
 		OnChgMenuArea ();
 	}
@@ -97,6 +101,7 @@ public class CampBtl : MonoBehaviour , IChangeCell , IChangeMenuTgl{
 	
 	private int _ixNow = -1;
 	private int _svArea;
+	private bool _started;
 	
 	[SerializeField] private Btn _btn;
 	
@@ -207,6 +212,7 @@ public class CampBtl : MonoBehaviour , IChangeCell , IChangeMenuTgl{
 		});
 
 		_svArea = Main._area;
+		_started = true;
 		
 		HideMenuLv ();
 		InitMenuLv ();

@@ -95,7 +95,7 @@ public class Chara
 
 	public static string StrLv(int lv)
 	{
-		return lv.ToString();
+		return Mathf.Min(lv, LV_MAX).ToString();
 	}
 
 	public static string GetStrWithColor(string text, bool isEne)
@@ -305,21 +305,6 @@ public class Chara
 		}
 	}
 
-	private static int Key(Chara chr, int k)
-	{
-		switch (k)
-		{
-			case 1: return chr.lv;
-			case 2: return chr.getStsMhp();
-			case 3: return chr.getStsMcp();
-			case 4: return chr.getStsAtk(true);
-			case 5: return chr.getStsDef(true);
-			case 6: return chr.getStsSpd(true);
-			case 7: return chr.getStsCost();
-			default: return chr.Inf().srt;
-		}
-	}
-
 	// Summon list menu: sort 1 is NM_SORT[0], sort n >= 2 is NM_SORT[n] (entry 1 is not offered)
 	public static void SortZkn(List<Data.ChrInf> lis, int sort)
 	{
@@ -335,16 +320,13 @@ public class Chara
 		});
 	}
 
-	// Unit list: sort n is NM_SORT[n - 1]; empty slots last
+	// Unit list: by No., then slot; empty slots last (the list only sorts with 0, so sort is not read)
 	public static void Sort(Chara[] chrs, int sort)
 	{
-		int k = Mathf.Abs(sort) - 1;
-		int dir = (sort < 0) ? -1 : 1;
 		System.Array.Sort(chrs, (c1, c2) =>
 		{
 			if (c1 == null || c2 == null) return (c1 == null).CompareTo(c2 == null);
-			int r = Key(c1, k).CompareTo(Key(c2, k)) * dir;
-			if (r == 0) r = c1.Inf().srt.CompareTo(c2.Inf().srt);
+			int r = c1.Inf().srt.CompareTo(c2.Inf().srt);
 			if (r == 0) r = c1.ixPal.CompareTo(c2.ixPal);
 			return r;
 		});

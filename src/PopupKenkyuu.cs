@@ -157,6 +157,7 @@ public class PopupKenkyuu : PopupBase, IChangeCell {
 			// Other negative values are items and use up one of that item.
 			if ( ixMt < 0) {
 				Save.DecItm( Save.IxItm( ixMt));
+				Save.NeedRepaintItm = true;
 			} else {
 				Chara chrMt = Save.GetChrMax( ixMt, 1);
 				if ( chrMt != null) {

@@ -18,11 +18,18 @@ public class zalviZoSoundManager : MonoBehaviour
 		obj.transform.SetParent( transform );
 	}
 
+	// A sound already loaded in the group (SoundMgr kept across scenes) is returned, not loaded again.
 	public AudioSource LoadResourcesSound( string group, string file )
 	{
+		AudioClip clip = Resources.Load<AudioClip>( SoundFolder + file );
+		foreach ( AudioSource old in transform.Find( group ).GetComponents<AudioSource>() ) {
+			if ( old.clip == clip ) {
+				return old;
+			}
+		}
 		AudioSource src = transform.Find( group ).gameObject.AddComponent<AudioSource>();
 		src.playOnAwake = false;
-		src.clip = Resources.Load<AudioClip>( SoundFolder + file );
+		src.clip = clip;
 		return src;
 	}
 

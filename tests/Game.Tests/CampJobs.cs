@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The camp's jobs (J1-J3, J12-J21), played as taps from the start.
+// The camp's jobs, played as taps from the start.
 public class CampJobs
 {
 	[Fact]
@@ -167,7 +167,7 @@ public class CampJobs
 		string got = Play.Taps("AlertViewController.OnPressOKButton");
 		int suu = Save.SuuItm0(25);
 		Assert.InRange(suu, 1, 4);
-		Assert.Contains("AlertView(Clone)/messageLabel: You got " + suu + " elixirs!", got);
+		Assert.Contains("AlertView(Clone)/messageLabel: Elixirs received: " + suu, got);
 		Assert.Contains("CampItm/txtSuu: Owned: " + suu, got);
 		Play.Taps("AlertViewController.OnPressOKButton");
 

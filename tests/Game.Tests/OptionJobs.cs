@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The options tab's jobs (J22-J27) and the automatic save with its error report (J28), played as taps.
+// The options tab's jobs and the automatic save with its error report, played as taps.
 public class OptionJobs
 {
 	static readonly string[] NetSave = { "Camp._tabs 4", "CampOption.OnClickBtnNetSave", "PopupNetSave.OnClickBtnSave", "AlertViewController.OnPressOKButton" };
