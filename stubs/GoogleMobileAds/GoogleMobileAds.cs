@@ -59,31 +59,21 @@ namespace GoogleMobileAds.Api
 		}
 	}
 
+	// Requested by the game but never shown: it loads at once; nothing is behind the rest.
 	public class InterstitialAd
 	{
 		public event EventHandler<EventArgs> OnAdLoaded;
-		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-		public event EventHandler<EventArgs> OnAdClosed;
-
-		bool _loaded;
+		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad { add { } remove { } }
+		public event EventHandler<EventArgs> OnAdClosed { add { } remove { } }
 
 		public InterstitialAd(string adUnitId) { }
 
-		public void LoadAd(AdRequest request)
-		{
-			_loaded = true;
-			OnAdLoaded?.Invoke(this, EventArgs.Empty);
-		}
+		public void LoadAd(AdRequest request) { OnAdLoaded?.Invoke(this, EventArgs.Empty); }
 
-		public bool IsLoaded() { return _loaded; }
+		public void Destroy() { }
 
-		public void Show()
-		{
-			if(!_loaded) return;
-			_loaded = false;
-			OnAdClosed?.Invoke(this, EventArgs.Empty);
-		}
-
-		public void Destroy() { _loaded = false; }
+		// Only AdMobManager.DisplayInterstitial calls these, and nothing calls it.
+		public bool IsLoaded() { return false; }
+		public void Show() { }
 	}
 }

@@ -36,7 +36,6 @@ public class OptionJobs
 		Assert.Contains("PopupNetSave(Clone)/txtID: ID:" + id, screen);
 		Assert.Contains("AlertView(Clone)/titleLabel: Saved", screen);
 		Assert.EndsWith("%0d%0a" + id, Play.Taps("AlertViewController.OnPressOKButton").Trim());
-		Assert.StartsWith(Save.PlayerPswd + "\t", File.ReadAllText(Path.Combine(dir, "netsave.txt")));
 
 		Play.Start("Camp", dir);
 		Assert.Equal(5, Save.vals[0]);
@@ -51,7 +50,6 @@ public class OptionJobs
 		string id = Save.GetStrPswd();
 
 		string dir2 = Directory.CreateTempSubdirectory("game").FullName;
-		File.Copy(Path.Combine(dir, "netsave.txt"), Path.Combine(dir2, "netsave.txt"));
 		Play.Start("Camp", dir2);
 		Assert.Null(Save.pals[0]);
 		Play.Taps("Camp._tabs 4", "CampOption.OnClickBtnNetSave");
@@ -80,13 +78,14 @@ public class OptionJobs
 			Save.survs[0] = 12;
 			Save.flgs[2] = true;
 		});
-		Social.Scores.Clear();
 		string screen = Play.Taps("Camp._tabs 4", "CampOption.OnClickBtnRanking");
 		Assert.Contains("leaderboard CAPITAL_LEADERBOARD_ID: 900", screen);
 		Assert.Contains("leaderboard LEADERBOARD_ID_0: 12", screen);
 
+		// a later launch: nothing left to send, the board still holds the scores
 		Play.Start("Camp", dir);
 		Assert.False(Save.flgs[17] || Save.NeedSendSurv());
+		Assert.Contains("leaderboard CAPITAL_LEADERBOARD_ID: 900", Play.Taps("Camp._tabs 4", "CampOption.OnClickBtnRanking"));
 	}
 
 	[Fact]

@@ -15,7 +15,11 @@ static class Play
 		Engine.Reset();
 		NewPlayer();
 		GoogleMobileAds.Api.RewardBasedVideoAd.Reset();
-		dataDir = dataDir ?? Directory.CreateTempSubdirectory("game").FullName;
+		if (dataDir == null) {
+			// a new player: a new phone, and a new save server with it
+			dataDir = Directory.CreateTempSubdirectory("game").FullName;
+			Environment.SetEnvironmentVariable("SAVE_SERVER_DATA", Directory.CreateTempSubdirectory("server").FullName);
+		}
 		Environment.SetEnvironmentVariable("GAME_DATA", dataDir);
 		Host.Register();
 		screen = new StringWriter();
