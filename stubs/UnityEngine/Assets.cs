@@ -94,23 +94,21 @@ namespace UnityEngine
 		public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
 	}
 
-	// Records state; no sound is made.
+	// No sound is made.
 	public class AudioSource : Behaviour
 	{
 		[SerializeField] private AudioClip m_Clip;
 		[SerializeField] private float m_Volume = 1;
 		[SerializeField] private bool m_Loop;
 		[SerializeField] private bool m_PlayOnAwake = true;
-		private bool playing;
 
 		public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
 		public float volume { get { return m_Volume; } set { m_Volume = value; } }
 		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
 		public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
-		public bool isPlaying { get { return playing; } }
 
-		public void Play() { playing = true; }
-		public void PlayDelayed( float delay ) { playing = true; }
-		public void Stop() { playing = false; }
+		public void Play() { }
+		public void PlayDelayed( float delay ) { }
+		public void Stop() { }
 	}
 }

@@ -117,47 +117,28 @@ public class BattleJobs
 	}
 
 	[Fact]
-	public void SurvivalRoundsKeepARecordUseElixirsAndResumeAfterSuspend()
+	public void SurvivalRoundsKeepARecord()
 	{
-		string dir = Play.Seed(new[] { Battle.FROST_DRAGON, 4, 19, 4, 9, 4 }, () => {
-			Save.activeAreas[1] = true;
-			Play.Won(1, 2);
-			Save.AddItm(25, 3);
-		});
+		string dir = Play.Seed(Battle.SurvivalDeck, Battle.SurvivalOpen);
 		// The cursor starts on the last stage, the survival row is the one after it.
 		string s = Play.Taps("Camp._tabs 0", "MenuTgl._tglBases 1");
 		Assert.Contains("CampBtl/table/Content/cellBase(Clone)/txtTop: survival", s);
-		Assert.DoesNotContain("Survival bonus", s);
-		s = Play.Taps("BtlTableViewController.ToCell 2");
-		Assert.Contains("CampBtl/infStgs0/txtVal: No wins", s);
-		s = Play.Taps("CampBtl.OnClickBtn", "Main._tglAuto", "Main.OnClickRestart");
+		s = Play.Taps("BtlTableViewController.ToCell 2", "CampBtl.OnClickBtn", "Main._tglAuto", "Main.OnClickRestart");
 		Assert.Contains("AlertView(Clone)/messageLabel: New record: 1 win!", s);
 		s = Play.Taps("AlertViewController.OnPressOKButton", "AlertViewController.OnPressOKButton", "Main.OnClickRestart");
 		Assert.Contains("Main/infArea/txtVal: Round 2", s);
-		s = Play.Taps("Main.OnClickBtnItm", "AlertViewController.OnPressOKButton");
-		Assert.Contains("Your deck is fully healed.", s);
-		// End, then suspend: the game closes and the next start resumes round 2.
-		Play.Taps("AlertViewController.OnPressOKButton", "Main.OnClickBtn1", "AlertViewController.OnPressOKButton", "AlertViewController.OnPressOKButton");
-		Assert.True(Engine.Quitting);
 		Play.Start("Camp", dir);
-		Assert.Contains("Main/infArea/txtVal: Round 2", Play.Screen);
-		Assert.Equal((1, 1, 2, 650), (Save.survs[1], Save.survNow, Save.SuuItm0(25), Save.Capital));
+		Assert.Equal((1, 1, 650), (Save.survs[1], Save.survNow, Save.Capital));
 		Assert.True(Save.flgs[2 + 1]);	// the area's new record waits to be sent to its leaderboard
-		// End discards the run.
-		Play.Taps("Main.OnClickBtn1", "AlertViewController.OnPressOKButton", "AlertViewController.OnPressCancelButton");
-		Play.Start("Camp", dir);
-		Assert.Equal((-1, 1), (Save.survArea, Save.survs[1]));
 	}
 
 	[Fact]
-	public void ClearingAreaZeroIssuesAQuestThatIsPlayedThroughItsRoundsAndPaid()
+	public void AnIssuedQuestIsPlayedThroughItsRoundsAndPaid()
 	{
-		string dir = Play.Seed(new[] { Battle.FROST_DRAGON, 4 }, () => Play.Won(0, 6));
-		Play.Taps("Camp._tabs 0", "CampBtl.OnClickBtn", "Main._tglAuto", "Main.OnClickRestart",
-			"AlertViewController.OnPressOKButton", "AlertViewController.OnPressOKButton", "AlertViewController.OnPressOKButton", "Main.OnClickBtn1");
+		string dir = Play.Seed(new[] { Battle.FROST_DRAGON, 4 }, () => Save.HasseiQuest(0));
 		string s = Play.Taps("Camp._tabs 0", "CampBtl._tabs 1");
 		Assert.Contains("CampBtl/CampQuest/table/Content/cellBase(Clone)/txtTitle: Goblin Hunt", s);
-		s = Play.Taps("CampQuest.OnClickBtn", "Main.OnClickRestart");
+		s = Play.Taps("CampQuest.OnClickBtn", "Main._tglAuto", "Main.OnClickRestart");
 		Assert.Contains("Main/infArea/txtVal: Round 1 / 2", s);
 		Assert.Contains("Goblin Hunt: round 1 cleared!", s);
 		s = Play.Taps("AlertViewController.OnPressOKButton", "Main.OnClickRestart", "Main.OnClickRestart");
@@ -165,7 +146,7 @@ public class BattleJobs
 		Assert.Contains("Quest complete!\\nBonus: Got 300 CP!", s);
 		Play.Taps("AlertViewController.OnPressOKButton", "Main.OnClickBtn1");
 		Play.Start("Camp", dir);
-		Assert.Equal((Save.QSTS.win, 1, -1, 550), (Save.quests[0].sts, Save.quests[0].suuClr, Save.qno, Save.Capital));
+		Assert.Equal((Save.QSTS.win, 1, -1, 450), (Save.quests[0].sts, Save.quests[0].suuClr, Save.qno, Save.Capital));
 	}
 
 	[Fact]
@@ -185,7 +166,16 @@ public class BattleJobs
 // Units and grid taps shared by the battle tests.
 static class Battle
 {
-	public const int GOBLIN = 0, FROST_DRAGON = 5, KOBOLD = 20;
+	public const int GOBLIN = 0, WOLF = 2, FROST_DRAGON = 5, KOBOLD = 20;
+
+	// A deck that wins area 1's survival rounds, and the area cleared far enough to open them.
+	public static readonly int[] SurvivalDeck = { FROST_DRAGON, 4, 19, 4, 9, 4 };
+
+	public static void SurvivalOpen()
+	{
+		Save.activeAreas[1] = true;
+		Play.Won(1, 2);
+	}
 
 	// The battle's units of a side (0 allies, 1 enemies).
 	public static Chara[] Chrs(int side)

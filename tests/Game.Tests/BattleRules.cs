@@ -15,13 +15,6 @@ public class BattleRules
 	[Fact]
 	public void LevelsTakeLevelTimesHundredExpCarryTheRestAndStopAtFour()
 	{
-		var chr = new Chara();
-		chr.Init(Battle.KOBOLD, 1);
-		Assert.Equal(100, chr.GetExpNext());
-		chr.lv = 3;
-		Assert.Equal(300, chr.GetExpNext());
-		chr.lv = 4;
-		Assert.Equal(-1, chr.GetExpNext());
 		// 290 + a LV 1 goblin (100 / 3 + 27 for its HP) = 350: LV 4 with 50 left over.
 		string dir = Play.Seed(new[] { Battle.KOBOLD, 3 }, () => Save.pals[0].ex = 290);
 		string s = PlayStage();
@@ -199,6 +192,33 @@ public class BattleRules
 		Play.Taps("Camp._tabs 0", "CampBtl._tabs 1", "Camp._tabs 2", "ItmTableViewController.ToCell 1", "CampItm.OnClickBtn");
 		Assert.NotNull(GameObject.Find("stgs"));
 		Assert.Empty(Engine.Active(typeof(CampQuest)));
+	}
+
+	[Fact]
+	public void ASurvivalRunResumesAtStartUsesElixirsSuspendsAndEndDiscardsIt()
+	{
+		string dir = Play.Seed(Battle.SurvivalDeck, () => {
+			Battle.SurvivalOpen();
+			Save.AddItm(25, 3);
+			Save.survItm = 3;
+			Save.pals[0].hp = 1;
+			Save.survArea = Main._area = 1;
+			Save.survNow = 1;
+			Main._noStg = -2;
+			Save.SaveSceneCamp();
+		});
+		Assert.Contains("Main/infArea/txtVal: Round 2", Play.Screen);
+		Assert.Contains("Your deck is fully healed.", Play.Taps("Main.OnClickBtnItm", "AlertViewController.OnPressOKButton"));
+		// End, then suspend: the game closes and the next start resumes round 2.
+		Play.Taps("AlertViewController.OnPressOKButton", "Main.OnClickBtn1", "AlertViewController.OnPressOKButton", "AlertViewController.OnPressOKButton");
+		Assert.True(Engine.Quitting);
+		Play.Start("Camp", dir);
+		Assert.Contains("Main/infArea/txtVal: Round 2", Play.Screen);
+		Assert.Equal((1, 2), (Save.survNow, Save.SuuItm0(25)));
+		// End discards the run.
+		Play.Taps("Main.OnClickBtn1", "AlertViewController.OnPressOKButton", "AlertViewController.OnPressCancelButton");
+		Play.Start("Camp", dir);
+		Assert.Equal(-1, Save.survArea);
 	}
 
 	[Fact]

@@ -146,11 +146,13 @@ public class CampJobs
 			}
 			Save.IncItm(2);	// Magic Core, dropped by stage 4 of the first area
 		});
-		Play.Taps("Camp._tabs 0", "Camp._tabs 2");
+		// Straight from the units tab Camp opens on: the battle tab has not been opened yet.
+		Play.Taps("Camp._tabs 2");
 		string itm = Play.Taps("ItmTableViewController.ToCell 1");
 		Assert.Contains("CampItm/txtPlace: Training Ground stage 4", itm);
 		Assert.Contains("CampItm/btn/Text: Go to stage", itm);
 		string stg = Play.Taps("CampItm.OnClickBtn");
+		Assert.DoesNotContain("Exception", stg);
 		Assert.Contains("Camp/txtHead: Battle", stg);
 		Assert.Contains("CampBtl/infStgs0/txtVal: 4", stg);
 	}

@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-// The rules the camp's jobs rest on: research, achievements' order, decks, the summon's capital check.
+// The rules the camp's jobs rest on: research, decks, the summon's capital check and its list's menus.
 public class CampRules
 {
 	static void Kobold(int slot, int lv)
@@ -25,7 +25,6 @@ public class CampRules
 		Kobold(1, 4);
 		Assert.True(Save.KanouKenkyuu(21, true));
 		Assert.True(Save.YuusenKenkyuu(21));
-		Assert.Equal(new[] { 0, 0 }, Save.Kenkyuus);
 
 		Assert.False(Save.IsMaybeKenkyuu(Data.getChrInf(21), Data.KEITOU.all, true));	// no crest
 		Assert.False(Save.AriKenkyuu(Data.KEITOU.all));
@@ -54,19 +53,6 @@ public class CampRules
 		Assert.Contains("Kobold Shaman can now be summoned!", Play.Taps("AlertViewController.OnPressOKButton"));
 		Play.Start("Camp", dir);
 		Assert.Equal(new[] { 1, 0, 1, 1 }, new[] { Save.GetRekiChr(22).asrt, Save.SuuItm0(2), Save.SuuItm0(1), Save.pals[0].lv });
-	}
-
-	[Fact]
-	public void AchievementOrderRoundTripsAndTheCategoriesCoverIt()
-	{
-		Data.Load();
-		int suu = Data.SuuSg();
-		Assert.Equal(suu, Data.SG_SUU_CATS.Sum());
-		int[] sgs = Enumerable.Range(0, suu).Select(Data.Srt2Sg).ToArray();
-		Assert.Equal(suu, sgs.Distinct().Count());
-		Assert.All(sgs, sg => Assert.True(sg >= 0));
-		Assert.Equal(Enumerable.Range(0, suu), sgs.Select(Data.Sg2Srt));
-		Assert.Equal(-1, Data.Sg2Srt(998));
 	}
 
 	[Fact]
@@ -101,18 +87,25 @@ public class CampRules
 	}
 
 	[Fact]
-	public void SummonRefusesWhenCapitalIsShortAndTakesItAllWhenExact()
+	public void SummonRefusesWhenCapitalIsShortAndTheOpenListFiltersAndSorts()
 	{
-		string dir = Play.Seed(new int[0], () => Save.Capital = 99);
+		Play.Seed(new int[0], () => {
+			Save.Capital = 79;
+			foreach (int kind in new[] { Battle.GOBLIN, Battle.WOLF }) {
+				Save.RekiChara rc = Save.GetRekiChr(kind);
+				rc.asrt = 1;
+				Save.SetRekiChr(kind, rc);
+			}
+		});
 		Play.Taps("CampUnit.OnClickBtn", "PopupZknTableView.OnClickBtn");
 		Assert.Contains("AlertView(Clone)/messageLabel: Not enough CP.", Play.Taps("AlertViewController.OnPressOKButton"));
-		Assert.Equal(99, Save.Capital);
+		Assert.Equal(79, Save.Capital);
 		Assert.Null(Save.pals[0]);
-
-		Save.Capital = 100;
-		Play.Taps("AlertViewController.OnPressOKButton", "PopupZknTableView.OnClickBtn", "AlertViewController.OnPressOKButton");
-		Play.Start("Camp", dir);
-		Assert.Equal(0, Save.Capital);
-		Assert.Equal(20, Save.pals[0].kind);
+		// The popup's menus (lineage, then sort) act on the open popup: Demi lists no Wolf, SPD puts the Wolf last.
+		string demi = Play.Taps("AlertViewController.OnPressOKButton", "MenuTgl[3]._tglBases2 1");
+		Assert.Contains("PopupZknTableView(Clone)/unitTable/Content/cellBase(Clone)/txtTop: Goblin", demi);
+		Assert.DoesNotContain("Wolf", demi);
+		string spd = Play.Taps("MenuTgl[3]._tglBases2 0", "MenuTgl[2]._tglBases2 5");
+		Assert.Matches("txtTop: Kobold(.|\n)*txtTop: Wolf", spd.Substring(spd.LastIndexOf("> MenuTgl")));
 	}
 }

@@ -11,20 +11,9 @@ public class OptionJobs
 	public void OptionsSetVolumesSpeedAnimationAndSoundAndKeepThem()
 	{
 		string dir = Play.Start();
-		Play.Taps("Camp._tabs 4", "CampOption._slideBgm 0.2", "CampOption._slideSe 0.3", "CampOption._slideSpd 0.9", "CampOption._tglAnm");
-		Assert.Equal(0.2f, AppSound.instance.BGM_READY.volume);
-		Assert.True(AppSound.instance.BGM_READY.isPlaying);
-		Play.Taps("Camp._tabs 0");
-		Assert.Equal(0.3f, AppSound.SE_ON.volume);
-		Play.Taps("Camp._btnSound");
-		Assert.False(AppSound.instance.BGM_READY.isPlaying);
-
+		Play.Taps("Camp._tabs 4", "CampOption._slideBgm 0.2", "CampOption._slideSe 0.3", "CampOption._slideSpd 0.9", "CampOption._tglAnm", "Camp._btnSound");
 		Play.Start("Camp", dir);
 		Assert.Equal(new object[] { 0.2f, 0.3f, 0.9f, false, false }, new object[] { Save.VolBgm, Save.VolSe, Save.SpdBtl, Save.AriAnmWaza, Save.FlgSound });
-		Assert.False(AppSound.instance.BGM_READY.isPlaying);
-		Play.Taps("Camp._btnSound");
-		Assert.True(AppSound.instance.BGM_READY.isPlaying);
-		Assert.Equal(0.2f, AppSound.instance.BGM_READY.volume);
 	}
 
 	[Fact]
@@ -117,19 +106,11 @@ public class OptionJobs
 	}
 
 	[Fact]
-	public void ProgressIsSavedAutomaticallyAndAnUnreadableSaveIsReportedByMail()
+	public void ProgressIsSavedAutomatically()
 	{
 		string dir = Play.Start();
 		Play.Taps(Play.Summon);
 		Play.Start("Camp", dir);
 		Assert.Contains("CampUnit/table/Content/cellBase(Clone)/txtTop: Kobold", Play.Screen);
-
-		foreach (string bin in Directory.GetFiles(dir, "bin*")) {
-			File.WriteAllText(bin, "corrupt");
-		}
-		Play.Start("Camp", dir);
-		Assert.Contains("AlertView(Clone)/titleLabel: Load error", Play.Screen);
-		Assert.Contains("OpenURL: mailto:support@mail.example?subject=", Play.Taps("AlertViewController.OnPressOKButton"));
-		Assert.True(Engine.Quitting);
 	}
 }

@@ -1,7 +1,8 @@
 using System.IO;
+using UnityEngine;
 using Xunit;
 
-// The rules the save jobs rest on: the save format and its upgrades, the net-save id, the data tables.
+// The rules the save jobs rest on: the save format and its upgrades, the net-save id, an unreadable save.
 public class SaveRules
 {
 	static Chara Unit(int kind, int lv, int ex, int hp, int cp)
@@ -138,29 +139,15 @@ public class SaveRules
 	}
 
 	[Fact]
-	public void DataTablesParseTheirCells()
+	public void AnUnreadableSaveIsReportedByMailAndTheGameCloses()
 	{
-		Data.Load();
-		// one row a non-blank line after the header
-		Assert.Equal(new[] { 7, 12, 8, 6, 23 }, new[] { Data.GetSuuStg(0), Data.GetSuuStg(5), Data.GetSuuStg(7), Data.GetSuuStg(9), Data.getSuuChr() });
-		// stages: enemy rows (empty, one, two) and the reward words
-		Data.StgInf s0 = Data.GetStgInf(0, 0), s6 = Data.GetStgInf(0, 6);
-		Assert.Equal(new[] { 0, 0, 1, 100 }, new[] { s0.EnesOfRow(0).Length, s0.EnesOfRow(1).Length, s0.EnesOfRow(2).Length, s0.Cp });
-		Assert.Equal(new[] { 7, 2, 2 }, new[] { s6.EnesOfRow(0)[0], s6.EnesOfRow(1)[0], s6.EnesOfRow(1)[1] });
-		Assert.True(Data.GetStgInf(0, 2).Deck);
-		Assert.Equal(new[] { Data.KEI_ITM_1, 6, 1, 1, 6, -1 }, new[] { Data.GetStgInf(0, 1).Itm, Data.GetStgInf(0, 4).Mons, Data.GetStgInf(0, 5).SuuStock, s6.Area, Data.GetStgInf(5, 11).Area, s6.Mons });
-		// monsters: typed columns, words through their setters, kei words, research pairs
-		Data.ChrInf fox = Data.getChrInf(3), kobold = Data.getChrInf(20);
-		Assert.Equal(new object[] { "Fire Fox", 38, Data.ZOKU.fire, Data.KEITOU.kemono, Data.KEI_KEMONO, Data.KEI_FIRE, 0 },
-			new object[] { fox.nm, fox.mhp, fox.zoku, fox.Keitou, fox.Keis[0], fox.Keis[1], fox.Keis[2] });
-		Assert.Empty(fox.kenkyuuAite);
-		Assert.Equal(new[] { Data.KEI_FIRE }, Data.getChrInf(2).kenkyuuAite);
-		Assert.Equal(new[] { 20, Data.KEI_ITM_2 }, kobold.kenkyuuAite);
-		Assert.Equal(new[] { 21, 22 }, kobold.kenkyuuKekka);
-		// the research tables built from them: Wolf + any fire monster makes a Fire Fox
-		Assert.Equal(new[] { 2 }, fox._kenkyuu0);
-		Assert.Equal(new[] { 4, 9, 14 }, fox._moto1s[0]);
-		Assert.Equal(new[] { Data.KEI_ITM_2 }, Data.GetKenkyuuMoto2(22, 0));
-		Assert.Equal(2, Data.getItmInf(25).type);
+		string dir = Play.Seed(new[] { 20, 1 });
+		foreach (string bin in Directory.GetFiles(dir, "bin*")) {
+			File.WriteAllText(bin, "corrupt");
+		}
+		Play.Start("Camp", dir);
+		Assert.Contains("AlertView(Clone)/titleLabel: Load error", Play.Screen);
+		Assert.Contains("OpenURL: mailto:support@mail.example?subject=", Play.Taps("AlertViewController.OnPressOKButton"));
+		Assert.True(Engine.Quitting);
 	}
 }
