@@ -156,6 +156,8 @@ public class AdMobManager : MonoBehaviour {
 				return true;
 			}
 			else {
+				// Not loaded (a load failed, say with no network): asked for again, for the next try
+				this.RequestReward();
 				if(_callbackReward != null) {
 					_callbackReward(RESULT_REWARD.notready
 					);

@@ -406,9 +406,9 @@ public class Camp : Manager {
 
 			Util.Log(www.text);
 
-			// The reply is "version<>Base64 save". All local data is cleared before the downloaded
-			// save is loaded and written, and the Camp scene is then reloaded so the screen starts
-			// again from the restored save.
+			// The reply is "version<>Base64 save". It is decoded first, so a reply that is not Base64
+			// stops before anything is cleared; then all local data is cleared, the downloaded
+			// save is loaded and written, and the Camp scene is reloaded from the restored save.
 			int pos = www.text.IndexOf("<>");
 			print("CampOption#NetLoad pos=" + pos);
 			if(pos < 0){
@@ -417,12 +417,12 @@ public class Camp : Manager {
 			else{
 				string ver = www.text.Substring(0, pos);
 				print("CampOption#NetLoad ver=" + ver);
+				byte[] bytes = System.Convert.FromBase64String(www.text.Substring(pos+2));
 				Save.ClearDt();
 				Save.ClearSceneCamp();
 				Save.ClearSceneBattle();
 				Save.ClearNewSgs();
 
-				byte[] bytes = System.Convert.FromBase64String(www.text.Substring(pos+2));
 				Save.BinLoad(bytes);
 				Save.SaveDt();
 				AlertViewController.Show(Data.g("ntldok"), Data.g("ntldokmsg"), new AlertViewOptions{
@@ -481,7 +481,8 @@ public class Camp : Manager {
 			"from", 0,
 			"to", 1,
 			"loopType", "pingPong",
-			"onupdate", "UpdateAnimSick"
+			"onupdate", "UpdateKyouchou",
+			"onupdatetarget", gameObject
 		));
 	}
 	

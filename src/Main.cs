@@ -709,6 +709,8 @@ public class Main : Manager, IChangeMenuTgl
 			{
 				for (int i = 0; i < masago.Length; i++)
 				{
+					// A row cut short by a switched-off cell ends at its first null.
+					if (masago[i] == null) break;
 					masago[i].BrightLines(val);
 				}
 			}
@@ -3960,7 +3962,7 @@ public class Main : Manager, IChangeMenuTgl
 			bool flgDmg = waza.mp <= chrNow.cp;
 			if (flgDmg && chrNow.IsEne())
 			{
-				flgDmg = UnityEngine.Random.Range(0, 1) == 1;
+				flgDmg = UnityEngine.Random.Range(0, 2) == 1;
 			}
 			if (!flgDmg && flgbrk) continue;
 			for (int c = 0; c < 6; c++)

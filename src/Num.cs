@@ -12,7 +12,8 @@ public class Num : Token {
 	// 落ちるまでのアニメ
 	public void Anim( float delay, float time)
 	{
-		// Weighted by battle speed; the rest of the time is weighted again in Anim2.
+		// Weighted by battle speed; the fall's share, three quarters of the time, is weighted in Anim2.
+		float timeFall = time - time / 4;
 		delay = Save.GetWeightBtlFloat( delay);
 		time = Save.GetWeightBtlFloat( time);
 		
@@ -25,7 +26,7 @@ public class Num : Token {
 			"time", time / 4,
 			"onstart", "StartAnim",
 			"oncomplete", "Anim2",
-			"oncompleteparams", time - time / 4));
+			"oncompleteparams", timeFall));
 	}
 	
 	void StartAnim() {
@@ -33,7 +34,7 @@ public class Num : Token {
 	}
 	
 	void Anim2( float time) {
-		// Weighted a second time: with weight w, the fall lasts w*w*(3/4 time) in total.
+		// With weight w, the fall lasts w*(3/4 time), as the rise lasts w*(time/4).
 		time = Save.GetWeightBtlFloat( time);
 		// Drops 100 units from where the rise ended, back to the start height, with a bounce.
 		iTween.MoveTo( gameObject, iTween.Hash(

@@ -70,17 +70,18 @@ public class PagingViewController<T> : ViewController, IBeginDragHandler, IEndDr
     {
 		SetPadding();
 
-		// poss holds each cell's snap offset, and spacing is added after every cell but the first.
-		// Three cells of 100 with spacing 4 give poss 0, 100, 204 and a length of 308.
+		// poss holds each cell's snap offset, and spacing is added before every cell but the first,
+		// as the cells are laid out. Three cells of 100 with spacing 4 give poss 0, 104, 208 and a
+		// length of 308.
 		poss	= new float[ tableData.Count ];
 		float	pos = 0;
 		for ( int i = 0; i < tableData.Count; i++ ) {
 			float	len = CellSizeAtIndex( i );
-			poss[ i ]	= pos;
-			pos += len;
 			if ( i > 0 ) {
 				pos	+= spacingSize;
 			}
+			poss[ i ]	= pos;
+			pos += len;
 		}
 
 		Vector2 contentSize = CachedScrollRect.content.sizeDelta;
@@ -99,10 +100,10 @@ public class PagingViewController<T> : ViewController, IBeginDragHandler, IEndDr
 
 		float	rectSize;
 		if ( isTate ) {
-			rectSize = CachedRectTransform.sizeDelta.y;
+			rectSize = CachedRectTransform.rect.height;
 		}
 		else {
-			rectSize = CachedRectTransform.sizeDelta.x;
+			rectSize = CachedRectTransform.rect.width;
 		}
 		float	top = 0;
 		float	bot = 0;
@@ -149,7 +150,7 @@ public class PagingViewController<T> : ViewController, IBeginDragHandler, IEndDr
 		}
 		int	suu	= tableData.Count;
 		// nowPos is the scroll offset negated on both axes. This returns the cell before the first
-		// one whose offset minus half its size exceeds the scroll offset. With poss 0, 100, 204
+		// one whose offset minus half its size exceeds the scroll offset. With poss 0, 104, 208
 		// and size 100, offset 40 gives 0 and 60 gives 1. Empty data gives -1.
 		for ( int i = 1; i < suu; i++ ) {
 			if ( nowPos > GetPosCenter( i ) + CellSizeAtIndex( i ) / 2 ) {
@@ -259,7 +260,7 @@ public class PagingViewController<T> : ViewController, IBeginDragHandler, IEndDr
 			visibleRect.y = -CachedScrollRect.content.anchoredPosition.y + visibleRectPadding.top;
 		}
 		else {
-			visibleRect.x = -CachedScrollRect.content.anchoredPosition.x + visibleRectPadding.left;
+			visibleRect.x = -CachedScrollRect.content.anchoredPosition.x - visibleRectPadding.left;
 			visibleRect.y = CachedScrollRect.content.anchoredPosition.y + visibleRectPadding.top;
 		}
 		visibleRect.width = CachedRectTransform.rect.width + visibleRectPadding.left + visibleRectPadding.right;
@@ -288,7 +289,7 @@ public class PagingViewController<T> : ViewController, IBeginDragHandler, IEndDr
 						cell.Top	= start;
 						break;
 					}
-					start	= end + new Vector2( 0, spacingSize );
+					start	= end + new Vector2( 0, -spacingSize );
 				}
 			}
 			else {

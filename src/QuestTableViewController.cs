@@ -39,7 +39,7 @@ public class QuestTableViewController : PagingViewController<QuestData> {
 				}
 				break;
 			case 4:	// rply
-				if (quest.suuClr <= 0 || quest.sts == Save.QSTS.win || quest.suuHassei < 1) {
+				if (quest.suuClr <= 0 || quest.sts == Save.QSTS.win || quest.suuHassei <= 1) {
 					goNext = true;
 				}
 				break;

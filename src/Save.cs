@@ -1132,7 +1132,8 @@ public class Save : MonoBehaviour {
 				if( isTrue ) {
 					if( SuuItm(moto) <= 0 )	continue;
 				}
-				return SumiItm(moto);
+				if( SumiItm(moto) )	return true;
+				continue;
 			}
 			int suuChr = Data.getSuuChr();
 			for( int ixChr=0 ; ixChr<suuChr ; ++ixChr ) {

@@ -29,11 +29,13 @@ namespace GoogleMobileAds.Api
 	{
 		// tests: the viewer closes the ad before its end, so no reward
 		public static bool CloseEarly = false;
+		// tests: no network, so a load fails
+		public static bool NoNetwork = false;
 
 		public static RewardBasedVideoAd Instance { get; private set; } = new RewardBasedVideoAd();
 
 		// tests: a new process gets a new ad object, without the listeners of the last one
-		public static void Reset() { Instance = new RewardBasedVideoAd(); CloseEarly = false; }
+		public static void Reset() { Instance = new RewardBasedVideoAd(); CloseEarly = false; NoNetwork = false; }
 
 		public event EventHandler<EventArgs> OnAdLoaded;
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
@@ -44,6 +46,10 @@ namespace GoogleMobileAds.Api
 
 		public void LoadAd(AdRequest request, string adUnitId)
 		{
+			if(NoNetwork) {
+				OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs());
+				return;
+			}
 			_loaded = true;
 			OnAdLoaded?.Invoke(this, EventArgs.Empty);
 		}

@@ -148,7 +148,12 @@ public class CampJobs
 		});
 		// Straight from the units tab Camp opens on: the battle tab has not been opened yet.
 		Play.Taps("Camp._tabs 2");
+		ItmTableViewController table = (ItmTableViewController)Engine.Active(typeof(ItmTableViewController))[0];
+		float InView(int ix) => table.GetTableViewCellAtIx(ix).Left.x + table.CachedScrollRect.content.anchoredPosition.x;
+		float first = InView(0);
 		string itm = Play.Taps("ItmTableViewController.ToCell 1");
+		// The picked item's cell comes to where the first one was.
+		Assert.Equal(first, InView(1));
 		Assert.Contains("CampItm/txtPlace: Training Ground stage 4", itm);
 		Assert.Contains("CampItm/btn/Text: Go to stage", itm);
 		string stg = Play.Taps("CampItm.OnClickBtn");
@@ -158,7 +163,7 @@ public class CampJobs
 	}
 
 	[Fact]
-	public void RewardedVideoGivesElixirsAndAnAdClosedEarlyGivesNone()
+	public void RewardedVideoGivesElixirsAnAdClosedEarlyGivesNoneAndAFailedLoadIsAskedForAgain()
 	{
 		string dir = Play.Start();
 		string itm = Play.Taps("Camp._tabs 2");
@@ -174,7 +179,14 @@ public class CampJobs
 		Play.Taps("AlertViewController.OnPressOKButton");
 
 		GoogleMobileAds.Api.RewardBasedVideoAd.CloseEarly = true;
+		GoogleMobileAds.Api.RewardBasedVideoAd.NoNetwork = true;	// the next ad fails to load
 		Play.Taps("CampItm.OnClickBtn");
+		Assert.Contains("AlertView(Clone)/messageLabel: The video was not watched to the end.", Play.Taps("AlertViewController.OnPressOKButton"));
+		// Back online: the first try finds no ad and asks for one, the next one plays.
+		GoogleMobileAds.Api.RewardBasedVideoAd.NoNetwork = false;
+		Play.Taps("AlertViewController.OnPressOKButton", "CampItm.OnClickBtn");
+		Assert.Contains("AlertView(Clone)/messageLabel: No video is ready now.", Play.Taps("AlertViewController.OnPressOKButton"));
+		Play.Taps("AlertViewController.OnPressOKButton", "CampItm.OnClickBtn");
 		Assert.Contains("AlertView(Clone)/messageLabel: The video was not watched to the end.", Play.Taps("AlertViewController.OnPressOKButton"));
 		Play.Start("Camp", dir);
 		Assert.Equal(suu, Save.SuuItm0(25));

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -31,7 +32,7 @@ public class OptionJobs
 	}
 
 	[Fact]
-	public void NetLoadRestoresTheBackupInALaterRunAndRefusesAWrongId()
+	public void NetLoadRestoresTheBackupInALaterRunAndRefusesAWrongIdAndAReplyThatIsNoSave()
 	{
 		string dir = Play.Start();
 		Play.Taps(Play.Summon);
@@ -57,6 +58,11 @@ public class OptionJobs
 
 		Play.Start("Camp", dir2);
 		Assert.Equal(new object[] { 20, 50, id }, new object[] { Save.pals[0].kind, Save.Capital, Save.GetStrPswd() });
+
+		// A reply with an error text after the separator leaves the phone's progress as it was.
+		WWWKit.SaveServer.Store("netsave.txt", new Dictionary<string, string> { { Save.PswdFromStr(id), "DB error" } });
+		Play.Taps("Camp._tabs 4", "CampOption.OnClickBtnNetSave", "PopupNetSave._inputID " + id, "PopupNetSave.OnClickBtnLoad", "AlertViewController.OnPressOKButton");
+		Assert.Equal(50, Save.Capital);
 	}
 
 	[Fact]

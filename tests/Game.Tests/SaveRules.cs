@@ -56,6 +56,14 @@ public class SaveRules
 		Save.BinLoad(bin);
 		Assert.Equal(-1, Save.survArea);
 		Assert.Equal(new[] { Save.pals[0].getStsMhp(), Save.pals[0].getStsMcp() }, new[] { Save.pals[0].hp, Save.pals[0].cp });
+
+		// a quest battle in progress keeps them too
+		Save.pals[0].hp = 7;
+		Save.qno = 1;
+		bin = Save.BinSave(true);
+		Save.ClearDt();
+		Save.BinLoad(bin);
+		Assert.Equal((1, 7), (Save.qno, Save.pals[0].hp));
 	}
 
 	// A save as versions 12..30 wrote it: a level-2 Fire Fox (hp, cp 1), items 1 (a crest) and 2 (used up to 0),
