@@ -1,4 +1,4 @@
-// Stand-in for the mobile ads service (GoogleMobileAds.Api): ads load at once and Show plays a blank ad to its end.
+// Stand-in for the mobile ads service (GoogleMobileAds.Api): ads load at once (unless a test cuts the network) and Show plays a blank ad to its end.
 using System;
 
 namespace GoogleMobileAds.Api
