@@ -28,7 +28,7 @@ public class Data : MonoBehaviour
   // ZOKU
   public static string[] ZOKU_IMG = { "", "symbol01", "symbol21", "symbol06", "item07", "symbol25", "food19", "symbol27", "symbol04" };
   // SICK
-  public static int SICK_SUU = (int)Enum.GetValues(typeof(SICK)).Length;
+  public static int SICK_SUU = Enum.GetValues(typeof(SICK)).Length;
   public static int[] SICK_TURN = { 0, 1, 2, 1, 0, 3, 4, 3, 3 };
   public static int[] SICK_PER = { 0, 30, 30, 30, 30, 70, 70, 60, 50 };
   public static string[] SICK_MSG_START;
@@ -1279,10 +1279,10 @@ public class Data : MonoBehaviour
   }
   private static int GetAiteByStr(string value)
   {
-    int anUm = GetItmByStr(value);
-    if (anUm < 0)
+    int itm = GetItmByStr(value);
+    if (itm < 0)
     {
-      return anUm;
+      return itm;
     }
     if (value.Equals("KEI_KING"))
     {
@@ -1702,13 +1702,6 @@ public class Data : MonoBehaviour
     {
       SG_NM_USE[i] = snu[i].Split('|');
     }
-    AREA_NM = g("AREA_NM").Split('|');
-    AREA_NM = g("AREA_NM").Split('|');
-    AREA_NM = g("AREA_NM").Split('|');
-    AREA_NM = g("AREA_NM").Split('|');
-    AREA_NM = g("AREA_NM").Split('|');
-    AREA_NM = g("AREA_NM").Split('|');
-    AREA_NM = g("AREA_NM").Split('|');
   }
 
   public static float[] CP_RETS = { 0f, 0.3f, 0.4f, 0.5f, 0.6f };
@@ -1839,9 +1832,8 @@ public class Data : MonoBehaviour
     }
     else if (sg >= SG_FROM_BTL)
     {
-      int sgNmb = sg;
-      int ix = sgNmb / 4;
-      int ixu = (sgNmb) % 4 + 1;
+      int ix = sg / Save.SUU_LV_STG;
+      int ixu = sg % Save.SUU_LV_STG + 1;
       return g("sgbtlex", AREA_NM[ix], Chara.StrLv(ixu));
     }
     else
@@ -1871,34 +1863,34 @@ public class Data : MonoBehaviour
     else
     {
       ix -= 49 + KEITOU_NAME.Length + 1;
-      if (ix < KEITOU_NAME.Length * 5)
+      if (ix < KEITOU_NAME.Length * DANKAI_USE_WIN)
       {
-        int ix1 = ix / 5;
-        int ixu = ix % 5;
+        int ix1 = ix / DANKAI_USE_WIN;
+        int ixu = ix % DANKAI_USE_WIN;
         return SG_FROM_USE + ix1 * DANKAI_USE_WIN + ixu;
       }
       else
       {
-        ix -= KEITOU_NAME.Length * 5;
-        if (ix < KEITOU_NAME.Length * 5)
+        ix -= KEITOU_NAME.Length * DANKAI_USE_WIN;
+        if (ix < KEITOU_NAME.Length * DANKAI_USE_WIN)
         {
-          int ix1 = ix / 5;
-          int ixu = ix % 5;
+          int ix1 = ix / DANKAI_USE_WIN;
+          int ixu = ix % DANKAI_USE_WIN;
           return SG_FROM_WIN + ix1 * DANKAI_USE_WIN + ixu;
         }
         else
         {
-          ix -= KEITOU_NAME.Length * 5;
-          if (ix < (AREA_NM.Length - 1) * 5)
+          ix -= KEITOU_NAME.Length * DANKAI_USE_WIN;
+          if (ix < (AREA_NM.Length - 1) * DANKAI_USE_WIN)
           {
-            int ix1 = ix / 5;
-            int ixu = ix % 5;
+            int ix1 = ix / DANKAI_USE_WIN;
+            int ixu = ix % DANKAI_USE_WIN;
             return SG_FROM_SURV + ix1 * DANKAI_USE_WIN + ixu;
           }
           else
           {
-            ix -= (AREA_NM.Length - 1) * 5;
-            if (ix < 5)
+            ix -= (AREA_NM.Length - 1) * DANKAI_USE_WIN;
+            if (ix < DANKAI_USE_WIN)
             {
               return SG_SURV_ALL + ix;
             }
@@ -1916,8 +1908,7 @@ public class Data : MonoBehaviour
     int suuSg = SuuSg();
     for (int ix = 0; ix < suuSg; ix++)
     {
-      int srt1 = Srt2Sg(ix);
-      if (srt1 == sg)
+      if (Srt2Sg(ix) == sg)
       {
         return ix;
       }

@@ -34,7 +34,7 @@ public class StgData
 			strTop = Data.g("stgof", "" + ( noStg+1));
 			strLv = Data.g("lvof", Chara.StrLv( Save.areas[ area][ noStg].suuWin + 1));
 			// Four or more wins marks the stage complete.
-			if ( Save.areas[ area][ noStg].suuWin >= 4) {
+			if ( Save.areas[ area][ noStg].suuWin >= Save.SUU_LV_STG) {
 				strBottom = Data.g("cmpmk");
 			}
 		}

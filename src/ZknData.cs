@@ -122,7 +122,7 @@ public class ZknData {
 				strMiddle = Data.g( "sknnd" );
 				isErr = true;
 			}
-			else if( Save.LvMax( ixPal ) < 4 ){
+			else if( Save.LvMax( ixPal ) < Chara.LV_MAX ){
 				strMiddle = Data.g( "lvfsk" );
 				isErr = true;
 			}
