@@ -179,7 +179,7 @@ public class Main : Manager, IChangeMenuTgl
 
 	/// <summary>
 	/// Raised while selectable cells are being rebuilt or an alert is open; other components read
-	/// it through BLockSelMas.
+	/// it through BlockSelMas.
 	/// </summary>
 	private bool _blockSelMas = false;
 
@@ -237,7 +237,7 @@ public class Main : Manager, IChangeMenuTgl
 	/// Index of the rightmost column holding a living enemy; columns 0..haniRight are the enemy
 	/// area.
 	/// </summary>
-	private int haniRight = 0;								//!< マス「見方」右端
+	private int haniRight = 0;								//!< マス「エネミー」右端
 
 	/// <summary>
 	/// Index of the leftmost column holding a living ally; columns haniLeft..5 are the ally area.
@@ -246,7 +246,7 @@ public class Main : Manager, IChangeMenuTgl
 
 	private const int MAX_SUU_TURN = 100;					//!< 行動の回数上限(バトル終了となる)
 
-	private int kindWaza;									//!< 行動：技ix(技のifICab上の要素No.)
+	private int kindWaza;									//!< 行動：技の種類
 
 	private Act kindAct;									//!< 行動：種類
 
@@ -586,7 +586,7 @@ public class Main : Manager, IChangeMenuTgl
 	/// 攻撃開始の情報のみクリック可能になり目立たせる
 	/// </summary>
 	/// <param name="chr">攻撃するキャラ(誰から見た攻撃か？撃ち出しを左右どちらにするか決める)</param>
-	/// <param name="ixWaza">技ix(技のifICab上の要素No.)</param>
+	/// <param name="ixWaza">技ix(キャラの技スロット番号)</param>
 	private void StartSelMasAtk(Chara chr, int ixWaza, MODE turnNext)
 	{
 		// Each entry of _listAiteMass is one target group; clicking any cell of a group selects
@@ -1177,7 +1177,7 @@ public class Main : Manager, IChangeMenuTgl
 							if (RecovAllDeck())
 							{
 								Save.survItm--;
-								Save.DecItm(25);
+								Save.DecItm(Data.NO_ITM_ELIX);
 								Save.SaveDt();
 								// Reselecting the same deck rebuilds the grid so the restored
 								// units show up.
@@ -1345,7 +1345,7 @@ public class Main : Manager, IChangeMenuTgl
 		});
 	}
 
-	public bool BLockSelMas
+	public bool BlockSelMas
 	{
 		get { return _blockSelMas; }
 	}
@@ -1486,10 +1486,10 @@ public class Main : Manager, IChangeMenuTgl
 
 	private void AnimLvup(Chara chr, float delay, float time)
 	{
-		AnmLvup num = chr.mini.getLvup();
-		num.gameObject.SetActive(true);
-		num.Init("LVUP!!");
-		num.Anim(delay, time);
+		AnmLvup lvup = chr.mini.getLvup();
+		lvup.gameObject.SetActive(true);
+		lvup.Init("LVUP!!");
+		lvup.Anim(delay, time);
 	}
 
 	private void StartAnimEffect(TokenMgr<Effect> effect, float x, float y, float delay, float time)
@@ -1896,7 +1896,7 @@ public class Main : Manager, IChangeMenuTgl
 		{
 			// Negative entries and entries of 99 or more, including the 255 DeckHanei writes, mark
 			// empty slots.
-			if (deck[i] < 0 || deck[i] >= 99) continue;
+			if (deck[i] < 0 || deck[i] >= Save.MAX_STOCK) continue;
 			var pal = Save.pals[deck[i]];
 			if (pal == null) continue;
 			if (_restUnits.IndexOf(pal) >= 0) continue;
@@ -1940,7 +1940,7 @@ public class Main : Manager, IChangeMenuTgl
 		int[] deck = Save.decks[noDeck];
 		for (int i = 0; i < deck.Length && i < MAX_SUU_MEMBER; i++)
 		{
-			if (deck[i] < 0 || deck[i] >= 99) continue;
+			if (deck[i] < 0 || deck[i] >= Save.MAX_STOCK) continue;
 			var pal = Save.pals[deck[i]];
 			if (pal == null) continue;
 			if (_restUnits.IndexOf(pal) >= 0) continue;
@@ -1956,8 +1956,8 @@ public class Main : Manager, IChangeMenuTgl
 	private Monster GetNewMons(int kind, bool isEne, int line, int row)
 	{
 		var prefab = Resources.Load("Prefabs/Monster") as GameObject;
-		GameObject gamoObj = Instantiate(prefab, new Vector3(), Quaternion.identity);
-		var mons = gamoObj.GetComponent<Monster>();
+		GameObject gameObj = Instantiate(prefab, new Vector3(), Quaternion.identity);
+		var mons = gameObj.GetComponent<Monster>();
 		mons.Init(kind, isEne, GetGroundPos2D(line, row));
 		return mons;
 	}
@@ -2425,7 +2425,7 @@ public class Main : Manager, IChangeMenuTgl
 							string msg;
 							string prize = null;
 							// The streak stops counting at 999999999.
-							if (Save.survNow < 999999999)
+							if (Save.survNow < Data.MAX_SURV)
 							{
 								Save.survNow++;
 							}
@@ -2555,7 +2555,7 @@ public class Main : Manager, IChangeMenuTgl
 							SetMessage(Data.g("cpgt", cpPrize + ""));
 							Save.Capital += cpPrize;
 							// Win count stops at 9999.
-							if (Save.areas[_area][_noStg].suuWin < 9999)
+							if (Save.areas[_area][_noStg].suuWin < Save.MAX_SUU_WIN)
 							{
 								Save.areas[_area][_noStg].suuWin++;
 							}
@@ -2614,7 +2614,7 @@ public class Main : Manager, IChangeMenuTgl
 							{
 								Save.SuuStock += sinf.SuuStock;
 								msgBns = Data.g("gtbns5", sinf.SuuStock + "");
-								if (sinf.SuuStock == 1 && Save.SuuStockCanAdd < 5) Save.SuuStockCanAdd++;
+								if (sinf.SuuStock == 1 && Save.SuuStockCanAdd < Save.MAX_STOCK_ADD) Save.SuuStockCanAdd++;
 							}
 							if (msgBns != null)
 							{
@@ -2824,8 +2824,7 @@ public class Main : Manager, IChangeMenuTgl
 					break;
 				}
 				// 攻撃できない場所を選ばれた
-				bool flg = SetAiteMass(_masSeled);
-				if (!flg)
+				if (!SetAiteMass(_masSeled))
 				{
 					_blockSelMas = true;
 					AlertViewController.Show(Data.g("tgtng", new string[0]), Data.g("tgtngex", new string[0]), new AlertViewOptions() {
@@ -3003,7 +3002,6 @@ public class Main : Manager, IChangeMenuTgl
 								int px = (int)aiteMass[i].x;								// 射線の先
 								if (px < 0) break;
 								int py = (int)aiteMass[i].y;
-								Mas mas = _mass[px][py];
 								HideTarget(px, py);
 								// Type 2 also finds units the attack has just disabled.
 								Chara chr = getChrOfPos(px, py, 2);
@@ -3152,7 +3150,7 @@ public class Main : Manager, IChangeMenuTgl
 		int wt = 20;
 		// Levels stop at 4; leftover experience carries into the next level, and each level adds
 		// 20 frames of wait.
-		while (chrNow.lv < 4 && chrNow.ex >= chrNow.GetExpNext())
+		while (chrNow.lv < Chara.LV_MAX && chrNow.ex >= chrNow.GetExpNext())
 		{
 			chrNow.ex -= chrNow.GetExpNext();
 			chrNow.lv++;
@@ -3219,7 +3217,7 @@ public class Main : Manager, IChangeMenuTgl
 		{
 			int now = Util.GetNowSec();
 			Util.Log("Main#SaveAreaWait _area=" + _area + " last=" + Save.areaWaits[_area] + " now=" + now);
-			Save.areaWaits[(int)_area] = now;
+			Save.areaWaits[_area] = now;
 			return true;
 		}
 		return false;
@@ -3790,14 +3788,14 @@ public class Main : Manager, IChangeMenuTgl
 	/// <summary>
 	/// 攻撃判定
 	/// </summary>
-	/// <returns>技のifICab上の要素No.</returns>
+	/// <returns>技の種類、なければ-1</returns>
 	private int autoAttack(Chara chrNow)
 	{
 		// 見方・エネミー問わず利用
 		// - ダメージ
 		int dmg = -999;
 		// - 使用する技No.
-		int wazaIx = -1;
+		int wazaKind = -1;
 
 		// Techniques are tried in slots 0..3; empty slots and ones the unit cannot afford are
 		// skipped.
@@ -3859,15 +3857,15 @@ public class Main : Manager, IChangeMenuTgl
 					if (dmgWk > dmg)
 					{
 						dmg = dmgWk;
-						wazaIx = wazaMi;
+						wazaKind = wazaMi;
 						aiteMass = targetMass;
 					}
 				}
 			}
 		}
-		if (wazaIx >= 0)
+		if (wazaKind >= 0)
 		{
-			return wazaIx;
+			return wazaKind;
 		}
 		return -1;
 	}
@@ -4099,7 +4097,7 @@ public class Main : Manager, IChangeMenuTgl
 		if (type == 0) return;
 		int masxFrom = group == 0 ? 3 : 0;
 		int masxTo = group == 0 ? 5 : 2;
-		int masXIncrement = group == 0 ? 1 : -1;
+		int cntStep = group == 0 ? 1 : -1;
 		int[] field = Data.FIELDS[type - 1];
 		// The enemy side reads the same pattern backwards, so it mirrors the ally layout.
 		int cnt = group == 0 ? 0 : field.Length - 1;
@@ -4108,7 +4106,7 @@ public class Main : Manager, IChangeMenuTgl
 			for (int j = 0; j < _mass[i].Length; j++)
 			{
 				_mass[i][j].Active = !(field[cnt] == 0);
-				cnt += masXIncrement;
+				cnt += cntStep;
 			}
 		}
 	}
@@ -4122,7 +4120,6 @@ public class Main : Manager, IChangeMenuTgl
 	{
 		int masxFrom = group == 0 ? 3 : 0;
 		int masxTo = group == 0 ? 5 : 2;
-		int masXIncrement = group == 0 ? 1 : -1;
 		for (int i = masxFrom; i <= masxTo; i++)
 		{
 			for (int j = 0; j < _mass[i].Length; j++)
@@ -4178,7 +4175,7 @@ public class Main : Manager, IChangeMenuTgl
 			{
 				// One message prints at a time; the rest wait in the queue in order.
 				isPrinting = true;
-				string message = messages[0] as string;
+				string message = messages[0];
 				messages.RemoveAt(0);
 				StartCoroutine("PlayMessage", message);
 			}
@@ -4223,8 +4220,7 @@ public class Main : Manager, IChangeMenuTgl
 		{
 			message = message.Substring(0, 254);
 		}
-		char[] chars = new char[256];
-		chars = message.ToCharArray();
+		char[] chars = message.ToCharArray();
 
 		string disp = subScreenGUIText.text;
 		disp += "\n";
@@ -4250,7 +4246,7 @@ public class Main : Manager, IChangeMenuTgl
 			disp += Main.CURSOR_STR;
 			string[] lines = disp.Split('\n');
 			// Only the last seven lines are kept; with nine lines, lines 3..9 remain.
-			if (lines.Length > 7)
+			if (lines.Length > MAX_ROW_COUNT)
 			{
 				disp = string.Empty;
 				for (int cnt = lines.Length-MAX_ROW_COUNT; cnt < lines.Length; cnt++)

@@ -254,25 +254,25 @@ public class Mas : MonoBehaviour
 	{
 		// Input is forwarded only while in selection mode and while Main is not locking cell
 		// selection.
-		if( _mode == MODE.sel && !_main.BLockSelMas ){
+		if( _mode == MODE.sel && !_main.BlockSelMas ){
 			_main.SelMasEnter( this );
 		}
 	}
 	public void MouseExit()
 	{
-		if( _mode == MODE.sel && !_main.BLockSelMas ){
+		if( _mode == MODE.sel && !_main.BlockSelMas ){
 			_main.SelMasExit( this );
 		}
 	}
 	public void MouseDown()
 	{
-		if( _mode == MODE.sel && !_main.BLockSelMas ){
+		if( _mode == MODE.sel && !_main.BlockSelMas ){
 			_main.SelMasDown( this );
 		}
 	}
 	public void MouseUp()
 	{
-		if( _mode == MODE.sel && !_main.BLockSelMas ){
+		if( _mode == MODE.sel && !_main.BlockSelMas ){
 			_main.SelMasUp( this );
 		}
 	}
