@@ -297,7 +297,7 @@ public class Save : MonoBehaviour {
 					cancelButtonTitle = Data.g("erok"),
 					okButtonTitle = Data.g("erhkk"),
                     okButtonDelegate = () => {
-						Util.goMail(Data.g("hkksbj", Data.g("appnm"), Util.VER.ToString()) + " " + Data.g("hkksbjsv"), msg);
+						Util.goMail(Data.g("hkksbj", Data.g("appnm"), Util.VER) + " " + Data.g("hkksbjsv"), msg);
 					}
 				}
 			);
@@ -312,7 +312,7 @@ public class Save : MonoBehaviour {
 					cancelButtonTitle = Data.g("erok"),
 					okButtonTitle = Data.g("erhkk"),
                     okButtonDelegate = () => {
-						Util.goMail(Data.g("hkksbj", Data.g("appnm"), Util.VER.ToString()) + " " + Data.g("hkksbjld"), msg);
+						Util.goMail(Data.g("hkksbj", Data.g("appnm"), Util.VER) + " " + Data.g("hkksbjld"), msg);
 						Application.Quit();
 					}
 				}
@@ -328,7 +328,7 @@ public class Save : MonoBehaviour {
 					cancelButtonTitle = Data.g("cls"),
 					okButtonTitle = Data.g("erhkk"),
                     okButtonDelegate = () => {
-						Util.goMail(Data.g("hkksbj", Data.g("appnm"), Util.VER.ToString()) + " " + Data.g("hkksbjer"), msg);
+						Util.goMail(Data.g("hkksbj", Data.g("appnm"), Util.VER) + " " + Data.g("hkksbjer"), msg);
 					}
 				}
 			);
@@ -388,7 +388,7 @@ public class Save : MonoBehaviour {
 	}
 	const string PK_SVDT = "svdt";
 
-	/// <returns>onlyGetRet=true and PlayerPrefs path</returns>
+	/// <returns>the save bytes when onlyGet is true, otherwise null</returns>
 	public static byte[] BinSave(bool onlyGet=false)
 	{
 		FileStream fs = null;
@@ -479,7 +479,7 @@ public class Save : MonoBehaviour {
 			sv.Write(survNow);
 			sv.Write((byte)survItm);
 			// survs, survSumis and areaWaits carry no length of their own. BinLoad reads them
-			// using the area count written at 417, so all three must stay as long as areas.
+			// using the area count written before the areas, so all three must stay as long as areas.
 			for( int i=0 ; i<survs.Length ; ++i ) {
                 sv.Write(survs[i]);
             }
@@ -688,7 +688,7 @@ public class Save : MonoBehaviour {
 				survNow = ld.ReadInt32();
 				if( svV >= 32 )			survItm = ld.ReadByte();
 				else					survItm = 0;
-                // The loop reuses suu, the area count read at 601, as the length of these per-area
+                // The loop reuses suu, the area count read before the areas, as the length of these per-area
                 // arrays.
                 for( int i=0 ; i<suu ; ++i ) {
                     survs[i] = ld.ReadInt32();
@@ -1475,12 +1475,12 @@ public class Save : MonoBehaviour {
 
 	/// <summary>
 	/// A never-obtained item starts from 0, so the first increment gives 1. Returns false once the
-	/// count reaches MAX_STOCK.
+	/// count reaches MAX_SUU_ITM.
 	/// </summary>
 	public static bool IncItm(int ix)
 	{
 		int suu = itms[ix];
-		if( suu >= MAX_STOCK )	return false;
+		if( suu >= Data.MAX_SUU_ITM )	return false;
 		if( suu < 0 )	suu = 0;
 		++suu;
 		itms[ix] = suu;
@@ -1497,7 +1497,7 @@ public class Save : MonoBehaviour {
 		int suu = itms[ix];
 		if( suu < 0 )	suu = 0;
 		suu += val;
-		if( suu > MAX_STOCK )	suu = MAX_STOCK;
+		if( suu > Data.MAX_SUU_ITM )	suu = Data.MAX_SUU_ITM;
 		itms[ix] = suu;
 		return true;
 	}
@@ -1617,7 +1617,7 @@ public class Save : MonoBehaviour {
 		q.suuHassei++;
 		quests[no] = q;
 	}	
-	//only IllustQuestSub
+	//only CampQuest
 	public static void ReplayQuest(int no)
 	{
 		HasseiQuest(no);
@@ -1686,10 +1686,10 @@ public class Save : MonoBehaviour {
 	/// </summary>
 	private static void MakeSgs()
 	{
-		bool[] sgStr = null;
+		bool[] sgsOld = null;
 		if( _sgs != null ) {
-			sgStr = new bool[_sgs.Length];
-			_sgs.CopyTo(sgStr, 0);
+			sgsOld = new bool[_sgs.Length];
+			_sgs.CopyTo(sgsOld, 0);
 		}
 		int SUU_SG = 999;
 		_sgs = new bool[SUU_SG];
@@ -1749,7 +1749,7 @@ public class Save : MonoBehaviour {
 		_sgs[120] = zkAll;
 
 		//--------
-		if( sgStr != null ) {
+		if( sgsOld != null ) {
 			string strNewSgs = GetStrNewSgs();
 			int[] newSgs = GetNewSgs(strNewSgs);
 			for( int iSg=0 ; iSg<SUU_SG ; ++iSg ) {
@@ -1759,7 +1759,7 @@ public class Save : MonoBehaviour {
 				}
 				if( already )			continue;
 				if( SumiSg(iSg) ) {
-					if( sgStr.Length<=iSg || sgStr[iSg]==false ) {
+					if( sgsOld.Length<=iSg || sgsOld[iSg]==false ) {
 						if( strNewSgs.Length > 0 )		{ strNewSgs += ","; }
 						strNewSgs += iSg;
 					}

@@ -75,8 +75,7 @@ public class Util {
 		string temp = "000000000" + val;//パディングします
 		// mae0(7,2) pads to "0000000007" and keeps the last 2 characters, giving "07". mae0(123,2)
 		// gives "23". keta must not exceed the padded length.
-		int substringStartIndex = temp.Length - keta;
-		return temp.Substring( substringStartIndex );
+		return temp.Substring( temp.Length - keta );
 	}
 
 	public static string JoinInts( int[] ints )
@@ -282,7 +281,7 @@ public class Util {
                 DateTime now = DateTime.Now;
                 // Dividing ticks by 10 gives microseconds, then by 1000 milliseconds, then by 1000
                 // seconds.
-                long lSec = now.ToFileTimeUtc() / (long)10 / (long)1000 / (long)1000;
+                long lSec = now.ToFileTimeUtc() / 10 / 1000 / 1000;
                 return (int)lSec;
         }
 
