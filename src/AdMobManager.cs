@@ -171,7 +171,7 @@ public class AdMobManager : MonoBehaviour {
 	}
 
 	//--------------------------------
-	private InterstitialAd GetInterstital(string adUnitId) {
+	private InterstitialAd GetInterstitial(string adUnitId) {
 
 		if( _interstitial == null ) {
 			_interstitial = new InterstitialAd( adUnitId );
@@ -218,7 +218,7 @@ public class AdMobManager : MonoBehaviour {
 			return;
 		}
 
-		GetInterstital( adUnitId ).LoadAd( this.getAdRequest() );
+		GetInterstitial( adUnitId ).LoadAd( this.getAdRequest() );
 	}
 
 	public static bool DisplayInterstitial(CallBack cb = null) {

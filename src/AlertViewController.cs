@@ -43,7 +43,7 @@ public class AlertViewController : ViewController
 		GameObject obj = Instantiate( Resources.Load( "Prefabs/UI/AlertView" ) as GameObject );
 		var alert = obj.GetComponent<AlertViewController>();
 
-		// Content is set before activation, like PopupBase.Show2.
+		// Content is set before activation, like PopupBase.ShowInstance.
 		alert.UpdateContent( title, message, options );
 		obj.SetActive( true );
 

@@ -78,7 +78,7 @@ public class Camp : Manager {
 
 			// Tab 0 shows the current area's background; the other tabs use a fixed background per
 			// tab index.
-			ChgBg(ix==0?Data.AREA_BG[(int)Main._area]: Data.TAB_BG[ix]);
+			ChgBg(ix==0?Data.AREA_BG[Main._area]: Data.TAB_BG[ix]);
 
 			InitNewTabs();
 			if(ix == 2){

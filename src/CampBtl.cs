@@ -85,8 +85,8 @@ public class CampBtl : MonoBehaviour , IChangeCell , IChangeMenuTgl{
 		_menuTgl.SetHead(Data.g("lvsntk"));
 		// Levels are added from highest to lowest, so menu index 0 is LV 4 and starts selected;
 		// OnClickBtn turns this back into a level with 4 - ixLv.
-		for (int i = 3; i >= 0 ; i--) {
-			_menuTgl.AddTgl("LV " + Chara.StrLv(i+1), i == 3 , true);
+		for (int i = Save.SUU_LV_STG-1; i >= 0 ; i--) {
+			_menuTgl.AddTgl("LV " + Chara.StrLv(i+1), i == Save.SUU_LV_STG-1 , true);
 		}
 		_menuTgl.SetListener (this);
 		return;
@@ -131,13 +131,13 @@ public class CampBtl : MonoBehaviour , IChangeCell , IChangeMenuTgl{
 		// owning 8 brings 5.
 		if(Main._noStg == -2){
 			Save.survArea = Main._area;
-			if(Save.SuuItm0(25) > 0){
-				Save.survItm = Mathf.Min(Save.SuuItm0(25), 5);
+			if(Save.SuuItm0(Data.NO_ITM_ELIX) > 0){
+				Save.survItm = Mathf.Min(Save.SuuItm0(Data.NO_ITM_ELIX), 5);
 			}
 			Save.SaveDt();
 		}
 
-		Main._lv = 4-ixLv;
+		Main._lv = Save.SUU_LV_STG-ixLv;
 		Save.SaveSceneCamp();
 	
 		SceneManager.LoadScene("Battle");
@@ -146,7 +146,7 @@ public class CampBtl : MonoBehaviour , IChangeCell , IChangeMenuTgl{
 	private void Init (){
 		int suuStg = Data.GetSuuStg(Main._area);
 		// Each stage can be cleared at four levels, so e.g. 10 stages give 40 clears for 100%.
-		int suuStgAll = suuStg*4;
+		int suuStgAll = suuStg*Save.SUU_LV_STG;
 		int suuClr = Save.SuuStgClr(Main._area);
 
 		_infArea.View(Data.g("aranm", new string[]{Data.AREA_NM[Main._area]}), Util.GetPer(suuClr, suuStgAll));
@@ -182,7 +182,7 @@ public class CampBtl : MonoBehaviour , IChangeCell , IChangeMenuTgl{
 		_table.ToCell (ixSelect, true);
 		Camp.Instance.ChgBg(Data.AREA_BG[Main._area]);
 		
-		for (int i = 0; i < 4; i++) {
+		for (int i = 0; i < Save.SUU_LV_STG; i++) {
 			_infLvs[i].View("LV " + Chara.StrLv(i+1), Save.SuuStgClr(Main._area, i+1), suuStg, string.Empty);
 		}
 	}
@@ -199,8 +199,7 @@ public class CampBtl : MonoBehaviour , IChangeCell , IChangeMenuTgl{
 				Toggle tgl = _menuArea.AddTgl(Data.AREA_NM[i], i == Main._area, true);
 				if(!tgl.isOn && Save.areas[i][0].suuWin == 0){
 					// 新しい場所にマークを付ける
-					AnmNew aa = tgl.transform.Find("IconNew").GetComponent<AnmNew>();
-					aa.gameObject.SetActive(true);
+					tgl.transform.Find("IconNew").GetComponent<AnmNew>().gameObject.SetActive(true);
 				}
 			}
 			else{
@@ -253,7 +252,7 @@ public class CampBtl : MonoBehaviour , IChangeCell , IChangeMenuTgl{
 			_infStgs [1].View (Data.g("btlbns"), string.Empty + Save.GetDbgPrize (Main._area, _ixNow));
 			
 			// The level menu appears only after four wins on the stage.
-			if(area.suuWin >= 4){
+			if(area.suuWin >= Save.SUU_LV_STG){
 				ViewMenuLv();
 			}
 			
@@ -301,7 +300,7 @@ public class CampBtl : MonoBehaviour , IChangeCell , IChangeMenuTgl{
 		}
 		
 		// 基本エリアにまだ先のステージがある
-		if (Save.SuuStgClr (noArea) < Data.GetSuuStg(noArea)*4) {
+		if (Save.SuuStgClr (noArea) < Data.GetSuuStg(noArea)*Save.SUU_LV_STG) {
 			return null;
 		}
 				
@@ -322,8 +321,7 @@ public class CampBtl : MonoBehaviour , IChangeCell , IChangeMenuTgl{
 		}
 
 		// 入場不可
-		string errEnter = Data.g("rest") + " " + Util.GetStrRestTime (diff);
-		return errEnter;
+		return Data.g("rest") + " " + Util.GetStrRestTime (diff);
 	}
 
 }

@@ -33,7 +33,7 @@ public class CampItm : MonoBehaviour , IChangeCell {
 	public void OnClickBtn() {
 		ItmData data = _table.GetData(_table.GetCelIx());
 		// Item 25 cannot be found in an area; its button offers a reward ad instead.
-		if(data.ix == 25){
+		if(data.ix == Data.NO_ITM_ELIX){
 			BuyItm();
 			return;
 		}
@@ -81,7 +81,7 @@ public class CampItm : MonoBehaviour , IChangeCell {
 				_txtEx.text = Data.g("itmex2", new string[]{string.Empty+5});
 				_txtPlace.text = "---";
 				// At 99 of item 25 the add button is hidden, since 99 is the limit.
-				if(Save.SuuItm0(25) >= 99){
+				if(Save.SuuItm0(Data.NO_ITM_ELIX) >= Data.MAX_SUU_ITM){
 					_btn.SetActive(false);
 				}
 				else{
@@ -128,7 +128,7 @@ public class CampItm : MonoBehaviour , IChangeCell {
 	}
 
 	private void AddItm(int suu) {
-		Save.AddItm(25, suu);
+		Save.AddItm(Data.NO_ITM_ELIX, suu);
 		Save.SaveDt();
 		// ﾃｰﾌﾞﾙを作り直すのが面倒なのでソフトリロード
 		_table.LoadData ();
@@ -139,7 +139,7 @@ public class CampItm : MonoBehaviour , IChangeCell {
 		GoReward(() => {
 			// A reward gives 1 to 4 (Range's upper bound is excluded), capped to keep the
 			// total at 99 at most.
-			int suu = Mathf.Min(99 - Save.SuuItm0(25), Random.Range(1, 5));
+			int suu = Mathf.Min(Data.MAX_SUU_ITM - Save.SuuItm0(Data.NO_ITM_ELIX), Random.Range(1, 5));
 			AddItm(suu);
 			AlertViewController.Show(Data.g("omdt"), Data.g("rwdelxok", new string[]{ string.Empty+suu }));
 		});

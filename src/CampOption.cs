@@ -137,8 +137,6 @@ public class CampOption : MonoBehaviour
         {
             if(success)
             {
-                // Marking the ranking as seen before InitNewRanking lets the badge turn off at
-                // once.
                 Camp.Instance._newCP=false;//確認済
                 InitNewRanking();
                 Social.ShowLeaderboardUI();

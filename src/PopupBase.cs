@@ -32,10 +32,10 @@ public class PopupBase : MonoBehaviour
 	protected static PopupBase Show( GameObject prefab, PopupBtnOptions options = null )
     {
 		GameObject	obj = Instantiate( prefab );
-		return	Show2( obj, options );
+		return	ShowInstance( obj, options );
 	}
 
-	protected static PopupBase Show2( GameObject obj, PopupBtnOptions options = null )
+	protected static PopupBase ShowInstance( GameObject obj, PopupBtnOptions options = null )
     {
 		var popup	= obj.GetComponent<PopupBase>();
 

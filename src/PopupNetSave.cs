@@ -10,8 +10,7 @@ public class PopupNetSave : PopupBase {
 	    if (prefab == null) {
 		    prefab = Resources.Load("Prefabs/UI/PopupNetSave") as GameObject;
 	    }
-	    PopupNetSave po = (PopupNetSave)Show(prefab, options);
-	    return po;
+	    return Show(prefab, options);
     }
 	
     public void OnClickBtnSave() {

@@ -98,8 +98,8 @@ public class PopupZknTableView : PopupBase, IChangeCell {
 			this.OnChgMenuKei();
 		});
 
-		// Sort name index 1 is never offered, so menu index i maps to sort i + 1 only for i = 0;
-		// later entries are shifted by one.
+		// Sort name 1 is never offered, so menu item 0 shows NM_SORT[0] and menu item i >= 1
+		// shows NM_SORT[i + 1].
 		for (int i = 0; i < Data.NM_SORT.Length; i++) {
 			if (i == 1) {
 				continue;
