@@ -29,8 +29,8 @@ public class BtlTableViewController : PagingViewController<StgData>
 		
 		UpdateContents(-1);
 
-		// The scan stops before index 0, so 0 is returned both when nothing is cleared and when
-		// only stage 0 has wins.
+		// Returns the stage after the last one won, or the last stage once that is won; 0 only when
+		// nothing is won.
 		for ( int i=suu-1; i > 0; i--) {
 			if ( Save.areas[ area][ i].suuWin>0 || Save.areas[ area][ i-1].suuWin>0) {
 				return i;

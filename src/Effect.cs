@@ -19,12 +19,12 @@ public class Effect : Token
 
 	public static Effect AddAtk(float x, float y)
 	{
-		return Effect.Add(Effect.parentAtk, x, y);
+		return Add(parentAtk, x, y);
 	}
 
 	public static Effect AddFire(float x, float y)
 	{
-		return Effect.Add(Effect.parentFire, x, y);
+		return Add(parentFire, x, y);
 	}
 
 	public void Init()
@@ -37,15 +37,7 @@ public class Effect : Token
 		delay = Save.GetWeightBtlFloat(delay);
 		time = Save.GetWeightBtlFloat(time);
 		// When the fade completes, iTween sends "Vanish" to this object to remove it.
-		iTween.FadeTo(base.gameObject, iTween.Hash(new object[]
-		{
-			"delay",
-			delay,
-			"time",
-			time,
-			"oncomplete",
-			"Vanish"
-		}));
+		iTween.FadeTo(gameObject, iTween.Hash("delay", delay, "time", time, "oncomplete", "Vanish"));
 	}
 
 	private void Start()

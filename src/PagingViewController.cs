@@ -64,7 +64,6 @@ public class PagingViewController<T> : ViewController, IBeginDragHandler, IEndDr
 	/// <summary>
 	/// Call this when you add, delete or reorder the table view data.
 	/// Please call this before calling UpdateContents().
-	/// Calling UpdatePaddings takes O(1).
 	/// </summary>
 	protected void UpdateContentSize()
     {

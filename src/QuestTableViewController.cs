@@ -22,7 +22,7 @@ public class QuestTableViewController : PagingViewController<QuestData> {
 		int qno = 0;
 		foreach (Save.Quest quest in Save.quests) {
 			bool goNext = false;
-			switch (@where) {
+			switch (where) {
 			case 1:	// new
 				if (quest.suu > 0) {
 					goNext = true;

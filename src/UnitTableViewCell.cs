@@ -35,20 +35,20 @@ public class UnitTableViewCell : TableViewCell<UnitData> {
 
 		// Deck numbers are joined into one label, e.g. decks 1 and 3 give "1,3"; only the first
 		// deck text field is used.
-		string txtDeck = string.Empty;
+		string strDeck = string.Empty;
 		for (int i = 0; i < itemData.txtDecks.Length; i++) {
 			if (itemData.txtDecks [i].Length == 0) {
 				continue;
 			}
-			if (txtDeck.Length > 0) {
-				txtDeck += ",";
+			if (strDeck.Length > 0) {
+				strDeck += ",";
 			}
-			txtDeck = txtDeck + (i + 1);
+			strDeck = strDeck + (i + 1);
 		}
-		if (txtDeck.Length > 0) {
-			this.txtDeck [0].text = Data.g ("deckno", txtDeck);
+		if (strDeck.Length > 0) {
+			txtDeck [0].text = Data.g ("deckno", strDeck);
 		} else {
-			this.txtDeck [0].text = string.Empty;
+			txtDeck [0].text = string.Empty;
 		}
 
 		// ixPos is kept for OnPressCell, which scrolls by list position rather than by slot.

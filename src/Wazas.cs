@@ -39,11 +39,10 @@ public class Wazas : MonoBehaviour {
 	//////////////////////////////////
 	// public
 	//////////////////////////////////
-	public void View( Chara chr, Data.ChrInf inf = null ){ // 戦闘時はinfを使う
+	public void View( Chara chr, Data.ChrInf inf = null ){ // 図鑑ではinfを使う
 		// Clears the group first so no toggle from the previous character stays selected.
 		_tglGroup.SetAllTogglesOff();
 
-		int ix0 = 0;
 		for( int i = 0; i < 4; i++ ){
 			_tgls[ i ].isOn = false;
 
@@ -65,8 +64,6 @@ public class Wazas : MonoBehaviour {
 				_details[ i ].Hide();
 				continue;
 			}
-			ix0 = i;
-
 			_tgls[ i ].enabled = true;
 			_tgls[ i ].gameObject.SetActive( true );
 			_rows[ i ].SetActive( true );
@@ -76,9 +73,9 @@ public class Wazas : MonoBehaviour {
 				_details[ i ].View();
 			}
 
-			Data.WazaInf inf2 = Data.getWazaInf( ixWaza );
+			Data.WazaInf wazaInf = Data.getWazaInf( ixWaza );
 			Text txt = _tgls[ i ].transform.Find( "Label" ).GetComponent<Text>();
-			txt.text = inf2.nm;
+			txt.text = wazaInf.nm;
 		}
 
 		this.gameObject.SetActive( true );
