@@ -31,7 +31,6 @@ namespace UnityEngine
 			return ReferenceEquals( x, y );
 		}
 		public static bool operator !=( Object x, Object y ) { return !( x == y ); }
-		public static implicit operator bool( Object o ) { return !( o is null ) && !o.destroyed; }
 		public override bool Equals( object o ) { return o is Object ob ? this == ob : ( o == null && destroyed ); }
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name; }
@@ -202,7 +201,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine( string methodName ) { return StartCoroutine( methodName, null ); }
 
-		// Private IEnumerator methods of the class or its bases, with 0 or 1 argument.
+		// IEnumerator methods of the class or its bases, private too, with 0 or 1 argument.
 		public Coroutine StartCoroutine( string methodName, object value )
 		{
 			var m = Engine.Method( GetType(), methodName, 1 );
@@ -240,7 +239,6 @@ namespace UnityEngine
 		public Transform GetChild( int index ) { return kids[ index ]; }
 
 		// Plain values: the world position is the sum of the local positions up the parents.
-		public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
 		public Vector3 position {
 			get { return p == null ? m_LocalPosition : p.position + m_LocalPosition; }
 			set { m_LocalPosition = p == null ? value : value - p.position; }
@@ -309,7 +307,6 @@ namespace UnityEngine
 		public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
 		public Vector2 offsetMin { get { return m_OffsetMin; } set { m_OffsetMin = value; } }
 		public Vector2 offsetMax { get { return m_OffsetMax; } set { m_OffsetMax = value; } }
-		public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
 		public Rect rect { get { return new Rect( -m_Pivot.x * m_SizeDelta.x, -m_Pivot.y * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y ); } }
 
 		// [0] bottom-left, [1] top-left, [2] top-right, [3] bottom-right, relative to the pivot.

@@ -139,7 +139,7 @@ public class BattleRules
 		}
 		Play.Start("Camp", dir);
 		Assert.Equal((950, 2, 5, 1), (Save.Capital, Save.decks.Length, Save.SuuStock, Save.SuuStockCanAdd));
-		Assert.Equal((1, 1, 1), (Save.SuuItm(-1001), Save.SuuItm(-1002), Save.GetRekiChr(6).asrt));
+		Assert.Equal((1, 1, 1), (Save.SuuItm(Data.KEI_ITM_1), Save.SuuItm(Data.KEI_ITM_2), Save.GetRekiChr(6).asrt));
 		Assert.True(Save.activeAreas[1]);
 		Assert.Equal(new[] { Save.QSTS.start, Save.QSTS.rest, Save.QSTS.rest, Save.QSTS.rest }, Save.quests.Select(q => q.sts).ToArray());
 	}
@@ -199,7 +199,7 @@ public class BattleRules
 	{
 		string dir = Play.Seed(Battle.SurvivalDeck, () => {
 			Battle.SurvivalOpen();
-			Save.AddItm(25, 3);
+			Save.AddItm(Data.NO_ITM_ELIX, 3);
 			Save.survItm = 3;
 			Save.pals[0].hp = 1;
 			Save.survArea = Main._area = 1;
@@ -214,7 +214,7 @@ public class BattleRules
 		Assert.True(Engine.Quitting);
 		Play.Start("Camp", dir);
 		Assert.Contains("Main/infArea/txtVal: Round 2", Play.Screen);
-		Assert.Equal((1, 2), (Save.survNow, Save.SuuItm0(25)));
+		Assert.Equal((1, 2), (Save.survNow, Save.SuuItm0(Data.NO_ITM_ELIX)));
 		// End discards the run.
 		Play.Taps("Main.OnClickBtn1", "AlertViewController.OnPressOKButton", "AlertViewController.OnPressCancelButton");
 		Play.Start("Camp", dir);

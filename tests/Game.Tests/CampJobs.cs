@@ -51,7 +51,7 @@ public class CampJobs
 	[Fact]
 	public void UnitListFiltersByStockDeckAndLevel()
 	{
-		Play.Seed(new[] { 20, 1, 20, 2 }, () => Save.decks[0][1] = 255);
+		Play.Seed(new[] { Battle.KOBOLD, 1, Battle.KOBOLD, 2 }, () => Save.decks[0][1] = 255);
 		string stock = Play.Taps("MenuTgl[0]._tglBases2 1");
 		Assert.Contains("txtBottom: LV 2", stock);
 		Assert.DoesNotContain("LV 1", stock);
@@ -102,14 +102,14 @@ public class CampJobs
 		Assert.Contains("CampUnit/table/Content/cellBase(Clone)/txtTop: Kobold", done);
 		Assert.Empty(Engine.Active(typeof(PopupZknTableView)));
 		Play.Start("Camp", dir);
-		Assert.Equal(new object[] { 50, 20, 1 }, new object[] { Save.Capital, Save.pals[0].kind, Save.GetRekiChr(20).suus[0] });
+		Assert.Equal(new object[] { 50, Battle.KOBOLD, 1 }, new object[] { Save.Capital, Save.pals[0].kind, Save.GetRekiChr(Battle.KOBOLD).suus[0] });
 	}
 
 	[Fact]
 	public void ResearchTurnsTwoLevel4KoboldsIntoAHobgoblin()
 	{
-		string dir = Play.Seed(new[] { 20, 4, 20, 4 }, () => {
-			Save.IncSuuReki(20, 0);
+		string dir = Play.Seed(new[] { Battle.KOBOLD, 4, Battle.KOBOLD, 4 }, () => {
+			Save.IncSuuReki(Battle.KOBOLD, 0);
 			Save.IncItm(1);	// the Demi lineage's crest
 		});
 		Play.Taps("Camp._tabs 3");
@@ -172,7 +172,7 @@ public class CampJobs
 		Assert.True(Scenes.Get<GameObject>(Engine.Active(typeof(CampItm))[0], "_btn").activeInHierarchy);
 		Play.Taps("CampItm.OnClickBtn");
 		string got = Play.Taps("AlertViewController.OnPressOKButton");
-		int suu = Save.SuuItm0(25);
+		int suu = Save.SuuItm0(Data.NO_ITM_ELIX);
 		Assert.InRange(suu, 1, 4);
 		Assert.Contains("AlertView(Clone)/messageLabel: Elixirs received: " + suu, got);
 		Assert.Contains("CampItm/txtSuu: Owned: " + suu, got);
@@ -189,7 +189,7 @@ public class CampJobs
 		Play.Taps("AlertViewController.OnPressOKButton", "CampItm.OnClickBtn");
 		Assert.Contains("AlertView(Clone)/messageLabel: The video was not watched to the end.", Play.Taps("AlertViewController.OnPressOKButton"));
 		Play.Start("Camp", dir);
-		Assert.Equal(suu, Save.SuuItm0(25));
+		Assert.Equal(suu, Save.SuuItm0(Data.NO_ITM_ELIX));
 	}
 
 	[Fact]

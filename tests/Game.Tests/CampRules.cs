@@ -7,7 +7,7 @@ public class CampRules
 	static void Kobold(int slot, int lv)
 	{
 		Chara chr = new Chara();
-		chr.Init(20, lv);
+		chr.Init(Battle.KOBOLD, lv);
 		Save.pals[slot] = chr;
 	}
 
@@ -30,7 +30,7 @@ public class CampRules
 		Assert.False(Save.AriKenkyuu(Data.KEITOU.all));
 		Save.IncItm(1);
 		Assert.True(Save.IsMaybeKenkyuu(Data.getChrInf(21), Data.KEITOU.all, true));
-		Assert.False(Save.IsMaybeKenkyuu(Data.getChrInf(21), Data.getChrInf(2).Keitou, true));	// another lineage's filter
+		Assert.False(Save.IsMaybeKenkyuu(Data.getChrInf(21), Data.getChrInf(Battle.WOLF).Keitou, true));	// another lineage's filter
 		Assert.False(Save.KanouKenkyuu(22, true));	// no core
 		Save.IncItm(2);
 		Assert.True(Save.KanouKenkyuu(22, true));
@@ -43,8 +43,8 @@ public class CampRules
 	[Fact]
 	public void ResearchWithTheCoreWarnsAndUsesItUp()
 	{
-		string dir = Play.Seed(new[] { 20, 4 }, () => {
-			Save.IncSuuReki(20, 0);
+		string dir = Play.Seed(new[] { Battle.KOBOLD, 4 }, () => {
+			Save.IncSuuReki(Battle.KOBOLD, 0);
 			Save.IncItm(1);
 			Save.IncItm(2);
 		});

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The options tab's jobs and the automatic save with its error report, played as taps.
+// The options tab's jobs and the automatic save, played as taps.
 public class OptionJobs
 {
 	static readonly string[] NetSave = { "Camp._tabs 4", "CampOption.OnClickBtnNetSave", "PopupNetSave.OnClickBtnSave", "AlertViewController.OnPressOKButton" };
@@ -34,7 +34,7 @@ public class OptionJobs
 	[Fact]
 	public void NetLoadRestoresTheBackupInALaterRunAndRefusesAWrongIdAndAReplyThatIsNoSave()
 	{
-		string dir = Play.Start();
+		Play.Start();
 		Play.Taps(Play.Summon);
 		Play.Taps(NetSave);
 		string id = Save.GetStrPswd();
@@ -57,7 +57,7 @@ public class OptionJobs
 		Assert.Contains("cellBase(Clone)/txtTop: Kobold", screen);
 
 		Play.Start("Camp", dir2);
-		Assert.Equal(new object[] { 20, 50, id }, new object[] { Save.pals[0].kind, Save.Capital, Save.GetStrPswd() });
+		Assert.Equal(new object[] { Battle.KOBOLD, 50, id }, new object[] { Save.pals[0].kind, Save.Capital, Save.GetStrPswd() });
 
 		// A reply with an error text after the separator leaves the phone's progress as it was.
 		WWWKit.SaveServer.Store("netsave.txt", new Dictionary<string, string> { { Save.PswdFromStr(id), "DB error" } });
@@ -101,9 +101,9 @@ public class OptionJobs
 	public void QuitAsksFirstAndSupportOpensThePage()
 	{
 		Play.Start();
-		string screen = Play.Taps("Camp._tabs 4");
+		Play.Taps("Camp._tabs 4");
 		Assert.True(Scenes.Get<Btn>(Engine.Active(typeof(CampOption))[0], "_btnEnd").gameObject.activeInHierarchy);
-		screen = Play.Taps("CampOption.OnClickBtnSupport", "CampOption.OnClickBtnEnd", "AlertViewController.OnPressCancelButton");
+		string screen = Play.Taps("CampOption.OnClickBtnSupport", "CampOption.OnClickBtnEnd", "AlertViewController.OnPressCancelButton");
 		Assert.Contains("OpenURL: http://support.example/unity/monfro/afa/index_en.html", screen);
 		Assert.Contains("AlertView(Clone)/messageLabel: Quit the game?", screen);
 		Assert.False(Engine.Quitting);

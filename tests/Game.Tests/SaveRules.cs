@@ -149,7 +149,7 @@ public class SaveRules
 	[Fact]
 	public void AnUnreadableSaveIsReportedByMailAndTheGameCloses()
 	{
-		string dir = Play.Seed(new[] { 20, 1 });
+		string dir = Play.Seed(new[] { Battle.KOBOLD, 1 });
 		foreach (string bin in Directory.GetFiles(dir, "bin*")) {
 			File.WriteAllText(bin, "corrupt");
 		}
