@@ -1692,7 +1692,7 @@ public class Main : Manager, IChangeMenuTgl
 		{
 			_lvNow = Save.NowQuestRound().lv;
 		}
-		else if (Save.areas[_area][_noStg].suuWin >= 4)
+		else if (Save.areas[_area][_noStg].suuWin >= Save.SUU_LV_STG)
 		{
 			_lvNow = _lv;
 		}

@@ -218,9 +218,9 @@ public class Save : MonoBehaviour {
 	/// </summary>
 	public static string PswdFromStr(string str)
 	{
-		if( str.Length < (9 + 1) ) return null;
-		string plpass = str.Substring(0, 9);
-		string base64 = str.Substring(9);
+		if( str.Length < (LEN_PSWD_ONLY + 1) ) return null;
+		string plpass = str.Substring(0, LEN_PSWD_ONLY);
+		string base64 = str.Substring(LEN_PSWD_ONLY);
 		int as64 = base64.Length % 4;
 		if( as64 > 0 ) {
 			base64 += "====".Substring(as64);
@@ -597,8 +597,8 @@ public class Save : MonoBehaviour {
 			playerPswd = ld.ReadString();
             // Only the first nine characters of the password are kept, matching what GetStrPswd
             // and PswdFromStr split on.
-            if( playerPswd.Length > 9 ) {
-                playerPswd = playerPswd.Substring(0, 9);
+            if( playerPswd.Length > LEN_PSWD_ONLY ) {
+                playerPswd = playerPswd.Substring(0, LEN_PSWD_ONLY);
             }
 			Capital = ld.ReadInt32();
 			// Older saves lack these fields, so defaults are filled in instead of reading. Each
@@ -721,9 +721,8 @@ public class Save : MonoBehaviour {
 				if( qno > 127 )	qno -= 256;
 				++step;
 				qround = ld.ReadByte();
-				// Makes sure vals[0] is at least 3. Init sets vals[0] to FIRST_STOCK, which is
-				// also 3.
-				if( vals[0] <= 0 )	vals[0] = 3;
+				// Sets vals[0] to FIRST_STOCK, as Init does, when it is 0 or less.
+				if( vals[0] <= 0 )	vals[0] = FIRST_STOCK;
 				++step;
 				int suuQuest = ld.ReadInt16();
 				step = 250;
@@ -1033,7 +1032,7 @@ public class Save : MonoBehaviour {
 		svVer = SV_VER;
 		timeStart = Util.GetNowTime();
 		playerName = GetRandomName();
-		playerPswd = Util.MakePswd(9);
+		playerPswd = Util.MakePswd(LEN_PSWD_ONLY);
 		capital = FIRST_CAPITAL;
 		suuStock = FIRST_STOCK;
 		suuStockCanAdd = 0;
@@ -1224,7 +1223,7 @@ public class Save : MonoBehaviour {
 				lvMaxAt = LvMax2(aite);
 			else
 				lvMaxAt = LvMax(aite);
-            if( lvMaxAt == 4 )	lvMaxSv = 10;
+            if( lvMaxAt == Chara.LV_MAX )	lvMaxSv = 10;
 			else if( lvMaxAt > 0 )	lvMaxSv = 5;
 		}
 		return lvMaxSv;
@@ -1307,7 +1306,7 @@ public class Save : MonoBehaviour {
 			Chara ch = pals[i];
 			if( ch == null )		continue;
 			if( ch.kind != kind )	continue;
-			if( ch.lv == 4 && !already4 ) {
+			if( ch.lv == Chara.LV_MAX && !already4 ) {
 				already4 = true;
 				continue;
 			}
@@ -1326,7 +1325,7 @@ public class Save : MonoBehaviour {
 			Chara ch = pals[i];
 			if( ch == null )		continue;
 			if( ch.kind != kind )	continue;
-            if( ch.lv != 4 )		continue;
+            if( ch.lv != Chara.LV_MAX )		continue;
 			--suu;
 			if( suu > 0 )			continue;
 			return ch;
@@ -1691,8 +1690,7 @@ public class Save : MonoBehaviour {
 			sgsOld = new bool[_sgs.Length];
 			_sgs.CopyTo(sgsOld, 0);
 		}
-		int SUU_SG = 999;
-		_sgs = new bool[SUU_SG];
+		_sgs = new bool[Data.SUU_SG];
 		int ix;
 
 		//s0-xx win
@@ -1707,24 +1705,24 @@ public class Save : MonoBehaviour {
 				++ix;
 			}
 			int ixAreaSg;
-			if( Data.AREA2KEI[ia] == -1 )	ixAreaSg = 500;
-			else							ixAreaSg = 400 + ((ia-1) * Data.DANKAI_USE_WIN);
+			if( Data.AREA2KEI[ia] == -1 )	ixAreaSg = Data.SG_SURV_ALL;
+			else							ixAreaSg = Data.SG_FROM_SURV + ((ia-1) * Data.DANKAI_USE_WIN);
 			for( int ius=0 ; ius<Data.DANKAI_USE_WIN ; ++ius ) {
 				ix = ixAreaSg + ius;
 				_sgs[ix] = ( survs[ia] >= Data.USES[ius] );
 			}
 		}
 		if( bwAll ) {
-			_sgs[99] = true;
+			_sgs[Data.SG_BTL_ALL] = true;
 		}
 		//s100-xx keitou
 		for( int iKei=0 ; iKei<Data.KEITOU_NAME.Length ; ++iKei ) {
 			// Starts as true and is cleared by any character that fails the condition.
-			_sgs[100+iKei] = true;
+			_sgs[Data.SG_FROM_COMP+iKei] = true;
 			for( int iSt=0 ; iSt<Data.DANKAI_USE_WIN ; ++iSt ) {
-				ix = 200 + (iKei * Data.DANKAI_USE_WIN) + iSt;//NORMAL
+				ix = Data.SG_FROM_USE + (iKei * Data.DANKAI_USE_WIN) + iSt;//TRY
 				_sgs[ix] = true;
-				ix = 300 + (iKei * Data.DANKAI_USE_WIN) + iSt;//TRY
+				ix = Data.SG_FROM_WIN + (iKei * Data.DANKAI_USE_WIN) + iSt;//WIN
 				_sgs[ix] = true;
 			}
 		}
@@ -1734,25 +1732,25 @@ public class Save : MonoBehaviour {
 			RekiChara rc = GetRekiChr(ixChr);
 			Data.ChrInf cinf = Data.getChrInf(ixChr);
 			if( cinf.srt == 0 )		continue;//ロックフォルダ
-			ix = 100 + (int)cinf.Keitou;
+			ix = Data.SG_FROM_COMP + (int)cinf.Keitou;
 			if( SumiSg(ix) && rc.asrt==0 ) {
 				_sgs[ix] = false;
 				zkAll = false;
 			}
 			for( int suuUse=0 ; suuUse<Data.DANKAI_USE_WIN ; ++suuUse ) {
-				ix = 200 + ((int)cinf.Keitou) * Data.DANKAI_USE_WIN + suuUse;
+				ix = Data.SG_FROM_USE + ((int)cinf.Keitou) * Data.DANKAI_USE_WIN + suuUse;
 				if( SumiSg(ix) && rc.suus[1]<Data.USES[suuUse] )	_sgs[ix] = false;
-				ix = 300 + ((int)cinf.Keitou) * Data.DANKAI_USE_WIN + suuUse;
+				ix = Data.SG_FROM_WIN + ((int)cinf.Keitou) * Data.DANKAI_USE_WIN + suuUse;
 				if( SumiSg(ix) && rc.suus[2]<Data.USES[suuUse] )	_sgs[ix] = false;
 			}
 		}
-		_sgs[120] = zkAll;
+		_sgs[Data.SG_COMP_ALL] = zkAll;
 
 		//--------
 		if( sgsOld != null ) {
 			string strNewSgs = GetStrNewSgs();
 			int[] newSgs = GetNewSgs(strNewSgs);
-			for( int iSg=0 ; iSg<SUU_SG ; ++iSg ) {
+			for( int iSg=0 ; iSg<Data.SUU_SG ; ++iSg ) {
 				bool already = false;
 				for( int i=0 ; i<newSgs.Length ; ++i ) {
 					if( newSgs[i] == iSg ) { already = true; break; }
