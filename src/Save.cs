@@ -479,7 +479,7 @@ public class Save : MonoBehaviour {
 			sv.Write(survNow);
 			sv.Write((byte)survItm);
 			// survs, survSumis and areaWaits carry no length of their own. BinLoad reads them
-			// using the area count written before the areas, so all three must stay as long as areas.
+			// using the area count written before areas, so all three must stay as long as areas.
 			for( int i=0 ; i<survs.Length ; ++i ) {
                 sv.Write(survs[i]);
             }
@@ -688,8 +688,8 @@ public class Save : MonoBehaviour {
 				survNow = ld.ReadInt32();
 				if( svV >= 32 )			survItm = ld.ReadByte();
 				else					survItm = 0;
-                // The loop reuses suu, the area count read before the areas, as the length of these per-area
-                // arrays.
+                // The loop reuses suu, the area count read before areas, as the length of these
+                // per-area arrays.
                 for( int i=0 ; i<suu ; ++i ) {
                     survs[i] = ld.ReadInt32();
                 }
